@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.IO;
+
+/// <summary>
+/// Persistent single instance that saves a screenshot on right click, with a counter that survives
+/// restarts.
+/// </summary>
+public class Screenshotter : MonoBehaviour {
+
+    private static Screenshotter _instance = null;
+
+    private static int screenShotIndex;
+
+    public string folderName = "Screenshots";
+
+    public int sizeMultiplier = 2;
+
+        // Use this for initialization
+    void Awake ()
+    {
+        // The subfolder is created only when "Screenshots" already exists, so on the very first
+        // run it is not made.
+        if (!Directory.Exists("Screenshots"))
+        {
+            Directory.CreateDirectory("Screenshots");
+        }
+        else
+        {
+            Directory.CreateDirectory("Screenshots/" + folderName);
+        }
+         if (!_instance)
+        {
+            _instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+	}
+
+	void Start () {
+	}
+
+    void Update () {
+        if (Input.GetMouseButtonDown(1))
+        {
+            screenShotIndex = PlayerPrefs.GetInt("ScreenshotIndex");
+            Debug.Log("Taking Screenshot...");
+            // No separator follows folderName, so the file lands in "Screenshots" with the folder
+            // name as a filename prefix; sizeMultiplier scales the capture resolution.
+            Application.CaptureScreenshot("Screenshots/" + folderName + Application.productName + screenShotIndex + ".png", sizeMultiplier);
+            PlayerPrefs.SetInt("ScreenshotIndex", screenShotIndex + 1);
+        }
+    }
+
+}

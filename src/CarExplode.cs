@@ -28,6 +28,16 @@ public class CarExplode : Photon.MonoBehaviour
 
     void Update()
     {
+        // Once the alarm has gone off, the owner counts down to the explosion.
+        if (alarmTriggered && !exploded && photonView.isMine)
+        {
+            explosionTimer -= Time.deltaTime;
+            if (explosionTimer <= 0)
+            {
+                exploded = true;
+            }
+        }
+
         // explosionCheck makes this run once. The owner does the overlap and damage pass in a
         // single frame, then never again.
         if (!explosionCheck && exploded && photonView.isMine)
@@ -66,7 +76,7 @@ public class CarExplode : Photon.MonoBehaviour
         }
     }
 
-    void OnCollisionEnter2D(Collider2D coll)
+    void OnTriggerEnter2D(Collider2D coll)
     {
         if (coll.gameObject.tag == "Enemy")
         {

@@ -455,6 +455,11 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
 
         matchTimer -= Time.deltaTime;
         pickupSpawnTimer += Time.deltaTime;
+        if (PhotonNetwork.isMasterClient && pickupSpawnTimer >= pickupSpawnFrequency)
+        {
+            pickupSpawnTimer = 0;
+            currentLevelSettings.itemSpawns.SpawnItem();
+        }
 
         mpManager.inGameUI.UpdateTime(matchTimer);
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using GooglePlayGames;
 
 public class NameScreen : MonoBehaviour {
 
@@ -14,7 +15,8 @@ public class NameScreen : MonoBehaviour {
     /// match exactly, and the second one includes a trailing space.
     /// </summary>
     public void GooglePlusSignIn(string lastScreen) {
-
+        currentScreen = lastScreen;
+        PlayGamesPlatform.Instance.Authenticate(Authenticated);
     }
 
     public void Authenticated(bool success) {

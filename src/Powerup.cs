@@ -46,6 +46,11 @@ public class Powerup : MonoBehaviour
             col.gameObject.GetComponent<Player>().GiveHealth(health);
             col.gameObject.GetComponent<Player>().GiveArmour(armour);
             col.gameObject.GetComponent<Player>().GiveCash(credits);
+            // Only a positive amount, since a refill of 0 can still replace the clip.
+            if (ammo > 0)
+            {
+                col.gameObject.GetComponent<WeaponManager>().RefillAmmo(ammo);
+            }
             if (weaponName != string.Empty)
             {
                 mpManager.CycleWeapon(weaponName);

@@ -21,7 +21,7 @@ public class TitleScreen : MonoBehaviour {
 	}
 
     void OnEnable() {
-      
+        StartCoroutine("TitleGooglePlusSignIn");
 
     }
 

@@ -368,7 +368,7 @@ public class WeaponManager : MonoBehaviour
 			// must name a prefab there.
 			GameObject bomb = PhotonNetwork.Instantiate ("Bombs/" + currentBomb, transform.position, Quaternion.identity, 0) as GameObject;
 
-			LandMine landmine = bomb.GetComponent<LandMine> (); // Actually get the mine!
+			CarExplode landmine = bomb.GetComponent<CarExplode> (); // Actually get the mine!
 
 			// Records who laid the mine by this player's view ID.
 			landmine.parentViewID = GetComponent<PhotonView> ().viewID;

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Danger zone ("dz"): the level's zones are shown; Player's trigger code does their damage.
+/// </summary>
+public class DangerZoneSubMode : MonoBehaviour, ISubMode
+{
+    public DeathmatchManager dmManager;
+
+    public void MasterInitialiseMode()
+    {
+    }
+
+    public void PlayerInitialiseMode()
+    {
+        LevelSettings level = dmManager.currentLevelSettings;
+        level.playerSpawns.SetMode("dz");
+        level.itemSpawns.SetMode("dz");
+        for (int i = 0; i < level.dangerZones.Length; i++)
+        {
+            level.dangerZones[i].SetActive(true);
+        }
+        level.hill.SetActive(false);
+
+        dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupDefaultGunMode();
+    }
+
+    public void ModeUpdate()
+    {
+    }
+
+    public int CalculateBonus()
+    {
+        return 0;
+    }
+
+    public void PlayerDeath(int deadPlayerID, string deadPlayerState, int attackerID)
+    {
+    }
+}

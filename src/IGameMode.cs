@@ -1,0 +1,5 @@
+public interface IGameMode
+{
+    void PlayerDied();
+    void OnPlayerDeath(int deadPlayerID, string deadPlayerState, int attackerID);
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class ItemSpawnSet
+{
+    public string mode;
+    public PickupSpawner[] spawners;
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// King of the hill ("kh"): the level's hill is shown and time spent on it earns the bonus.
+/// </summary>
+public class KingOfTheHillSubMode : MonoBehaviour, ISubMode
+{
+    public DeathmatchManager dmManager;
+
+    public void MasterInitialiseMode()
+    {
+    }
+
+    public void PlayerInitialiseMode()
+    {
+        LevelSettings level = dmManager.currentLevelSettings;
+        level.playerSpawns.SetMode("kh");
+        level.itemSpawns.SetMode("kh");
+        for (int i = 0; i < level.dangerZones.Length; i++)
+        {
+            level.dangerZones[i].SetActive(false);
+        }
+        level.hill.SetActive(true);
+
+        dmManager.mpManager.localPlayer.GetComponent<Player>().timeInHill = 0;
+        dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupDefaultGunMode();
+    }
+
+    public void ModeUpdate()
+    {
+    }
+
+    /// <summary>
+    /// 10 per whole second the local player spent on the hill this round.
+    /// </summary>
+    public int CalculateBonus()
+    {
+        return (int)dmManager.mpManager.localPlayer.GetComponent<Player>().timeInHill * 10;
+    }
+
+    public void PlayerDeath(int deadPlayerID, string deadPlayerState, int attackerID)
+    {
+    }
+}

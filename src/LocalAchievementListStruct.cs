@@ -1,0 +1,6 @@
+[System.Serializable]
+public struct LocalAchievementListStruct
+{
+    public string ID;
+    public LocalAchievement achievement;
+}

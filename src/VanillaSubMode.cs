@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Plain deathmatch ("vdm"): default weapons, no mode objects, no bonus.
+/// </summary>
+public class VanillaSubMode : MonoBehaviour, ISubMode
+{
+    public DeathmatchManager dmManager;
+
+    public void MasterInitialiseMode()
+    {
+    }
+
+    public void PlayerInitialiseMode()
+    {
+        LevelSettings level = dmManager.currentLevelSettings;
+        level.playerSpawns.SetMode("vdm");
+        level.itemSpawns.SetMode("vdm");
+        for (int i = 0; i < level.dangerZones.Length; i++)
+        {
+            level.dangerZones[i].SetActive(false);
+        }
+        level.hill.SetActive(false);
+
+        dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupDefaultGunMode();
+    }
+
+    public void ModeUpdate()
+    {
+    }
+
+    public int CalculateBonus()
+    {
+        return 0;
+    }
+
+    public void PlayerDeath(int deadPlayerID, string deadPlayerState, int attackerID)
+    {
+    }
+}

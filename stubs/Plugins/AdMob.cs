@@ -1,0 +1,28 @@
+// Stand-in for the AdMob interstitial plugin (not the real one): no interstitial ever loads, so
+// adAvailable stays false and nothing is shown.
+public class AdmobAd
+{
+    private static AdmobAd instance;
+
+    public static AdmobAd Instance()
+    {
+        if (instance == null)
+        {
+            instance = new AdmobAd();
+        }
+        return instance;
+    }
+
+    public void LoadInterstitialAd(bool isHidden)
+    {
+    }
+
+    public void ShowInterstitialAd()
+    {
+    }
+}
+
+public static class AdmobAdListener
+{
+    public static readonly bool adAvailable = false;
+}

@@ -516,6 +516,10 @@ namespace Host
                 Box(root, "DangerZone2", "DangerZone", new Vector2(300 * side, 0), new Vector2(150, 150), true),
             };
             settings.hill = Box(root, "Hill", "Hill", new Vector2(0, 250 * side), new Vector2(150, 150), true);
+            foreach (GameObject modeObject in settings.dangerZones.Concat(new[] { settings.hill }))
+            {
+                modeObject.SetActive(false);
+            }
             return root;
         }
 

@@ -1,16 +1,18 @@
-using System;
-using System.IO;
 using Host;
 using Xunit;
 
 public class StartTests
 {
     [Fact]
-    public void FirstStartOpensTheNameScreenOnBothDevices()
+    public void TwoDevicesStartOnTheNameScreenAndReachTheTitle()
     {
-        Driver driver = new Driver(2, Path.Combine(Path.GetTempPath(), "dm-" + Guid.NewGuid()));
-        string screen = driver.Run("1 show\n2 show");
-        Assert.Contains("[1] screen: InitialNameScreen", screen);
-        Assert.Contains("[2] screen: InitialNameScreen", screen);
+        Driver driver = Devices.Start(2);
+        string first = driver.Run("1 show\n2 show");
+        Assert.Contains("[1] screen: InitialNameScreen", first);
+        Assert.Contains("[2] screen: InitialNameScreen", first);
+
+        string named = driver.Run(Devices.Named(1, "Ace") + Devices.Named(2, "Bob") + "1 show\n2 show");
+        Assert.Contains("[1] screen: TitleScreen", named);
+        Assert.Contains("[2] screen: TitleScreen", named);
     }
 }

@@ -367,8 +367,9 @@ namespace UnityEngine
                 return;
             }
             GameObject go = obj as GameObject;
-            List<GameObject> tree = go != null ? Hierarchy(go) : new List<GameObject>();
-            List<Component> parts = go != null ? tree.SelectMany(g => g.components).ToList() : new List<Component> { (Component)obj };
+            bool whole = (object)go != null;
+            List<GameObject> tree = whole ? Hierarchy(go) : new List<GameObject>();
+            List<Component> parts = whole ? tree.SelectMany(g => g.components).ToList() : new List<Component> { (Component)obj };
             foreach (MonoBehaviour mb in parts.OfType<MonoBehaviour>())
             {
                 Deactivate(mb);
@@ -389,11 +390,11 @@ namespace UnityEngine
             {
                 g.destroyed = true;
             }
-            if (go != null && go.transform.parent != null)
+            if (whole && go.transform.parent != null)
             {
                 go.transform.parent.children.Remove(go.transform);
             }
-            if (go == null)
+            if (!whole)
             {
                 ((Component)obj).owner.components.Remove((Component)obj);
             }

@@ -46,7 +46,13 @@ namespace UnityEngine
 
         public static string DataPath { get { return dataPath; } }
         public static void Print(string line) { print(line); }
-        public static void FlushLog() { log.Flush(); }
+        public static void FlushLog()
+        {
+            if (log != null)
+            {
+                log.Flush();
+            }
+        }
 
         /// <summary>While set, new game objects are assets (prefabs): outside the scene, never updated or found.</summary>
         public static bool BuildingAssets { get { return buildingAssets; } set { buildingAssets = value; } }
@@ -136,7 +142,7 @@ namespace UnityEngine
                 pendingLevel = -1;
                 LoadScene(level);
             }
-            log.Flush();
+            FlushLog();
         }
 
         internal static void LoadLevel(int index) { pendingLevel = index; }

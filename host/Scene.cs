@@ -412,7 +412,15 @@ namespace Host
                 Engine.RegisterPrefab("Drones/" + Drones[i], drone);
             }
 
-            levels = new[] { BuildLevel("Level1", 1), BuildLevel("Level2", -1) };
+            Vector2[] square = { new Vector2(-1, -1), new Vector2(1, -1), new Vector2(-1, 1), new Vector2(1, 1) };
+            Vector2[] diamond = { new Vector2(0, -1), new Vector2(1, 0), new Vector2(0, 1), new Vector2(-1, 0) };
+            levels = new[]
+            {
+                BuildLevel("Level1", square.Select(v => v * 70).ToArray(), square.Select(v => v * 250).ToArray(),
+                    new[] { new Vector2(-300, 0), new Vector2(300, 0) }, new Vector2(0, 250)),
+                BuildLevel("Level2", diamond.Select(v => v * 100).ToArray(), diamond.Select(v => v * 300).ToArray(),
+                    new[] { new Vector2(-300, -300), new Vector2(300, 300) }, new Vector2(0, -200)),
+            };
         }
 
         static GameObject BuildPlayer()
@@ -483,7 +491,7 @@ namespace Host
         }
 
         /// <summary>A walled arena with spawn points for every submode, pickup spawners, danger zones and a hill.</summary>
-        static GameObject BuildLevel(string name, int side)
+        static GameObject BuildLevel(string name, Vector2[] spawnPoints, Vector2[] spawnerPoints, Vector2[] zones, Vector2 hill)
         {
             GameObject root = Obj(name, null);
             LevelSettings settings = root.AddComponent<LevelSettings>();
@@ -494,28 +502,25 @@ namespace Host
             Box(root, "WallSouth", "Untagged", new Vector2(0, -650), new Vector2(1400, 100), false);
             Box(root, "WallEast", "Untagged", new Vector2(650, 0), new Vector2(100, 1400), false);
             Box(root, "WallWest", "Untagged", new Vector2(-650, 0), new Vector2(100, 1400), false);
-            Transform[] points = new Transform[4];
-            PickupSpawner[] spawners = new PickupSpawner[4];
-            for (int i = 0; i < 4; i++)
+            Transform[] points = spawnPoints.Select((p, i) => Obj("Spawn" + (i + 1), root.transform).transform).ToArray();
+            for (int i = 0; i < points.Length; i++)
             {
-                Vector2 corner = new Vector2(i % 2 == 0 ? -1 : 1, i < 2 ? -1 : 1);
-                points[i] = Obj("Spawn" + (i + 1), root.transform).transform;
-                points[i].localPosition = corner * 70 * side;
+                points[i].localPosition = spawnPoints[i];
+            }
+            PickupSpawner[] spawners = new PickupSpawner[spawnerPoints.Length];
+            for (int i = 0; i < spawners.Length; i++)
+            {
                 GameObject spawner = Obj("PickupSpawner" + (i + 1), root.transform);
                 spawner.tag = "PowerupSpawner";
-                spawner.transform.localPosition = corner * 250 * side;
+                spawner.transform.localPosition = spawnerPoints[i];
                 spawners[i] = spawner.AddComponent<PickupSpawner>();
                 spawners[i].pickups = ((PickupType[])Enum.GetValues(typeof(PickupType)))
                     .Select(t => new PickupSpawner.Pickup { pickupType = t, distributionRatio = t <= PickupType.AmmoPickup ? 3 : 1 }).ToArray();
             }
             Set(spawns, "playerSpawnSets", Modes.Select(m => new PlayerSpawnSet { mode = m, positions = points }).ToArray());
             Set(items, "itemSpawnSets", Modes.Select(m => new ItemSpawnSet { mode = m, spawners = spawners }).ToArray());
-            settings.dangerZones = new[]
-            {
-                Box(root, "DangerZone1", "DangerZone", new Vector2(-300 * side, 0), new Vector2(150, 150), true),
-                Box(root, "DangerZone2", "DangerZone", new Vector2(300 * side, 0), new Vector2(150, 150), true),
-            };
-            settings.hill = Box(root, "Hill", "Hill", new Vector2(0, 250 * side), new Vector2(150, 150), true);
+            settings.dangerZones = zones.Select((z, i) => Box(root, "DangerZone" + (i + 1), "DangerZone", z, new Vector2(150, 150), true)).ToArray();
+            settings.hill = Box(root, "Hill", "Hill", hill, new Vector2(150, 150), true);
             foreach (GameObject modeObject in settings.dangerZones.Concat(new[] { settings.hill }))
             {
                 modeObject.SetActive(false);

@@ -120,6 +120,19 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
     public void OnPhotonCustomRoomPropertiesChanged(ExitGames.Client.Photon.Hashtable propertiesThatChanged)
     {
         Debug.Log("Now for the other room properties!");
+        // Only non-masters take the level index and clock from the room, because the master is the
+        // source of both values.
+        if (!PhotonNetwork.isMasterClient)
+        {
+            if (propertiesThatChanged.ContainsKey("l"))
+            {
+                currentLevelIndex = (int)propertiesThatChanged["l"];
+            }
+            if (propertiesThatChanged.ContainsKey("t"))
+            {
+                matchTimer= (float)propertiesThatChanged["t"];
+            }
+        }
         
         if (!playerColourInitialised && !PhotonNetwork.isMasterClient)
         {
@@ -140,19 +153,6 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
                     
                     return;
                 }
-            }
-        }
-        // Only non-masters take the level index and clock from the room, because the master is the
-        // source of both values.
-        if (!PhotonNetwork.isMasterClient)
-        {
-            if (propertiesThatChanged.ContainsKey("l"))
-            {
-                currentLevelIndex = (int)propertiesThatChanged["l"];
-            }
-            if (propertiesThatChanged.ContainsKey("t"))
-            {
-                matchTimer= (float)propertiesThatChanged["t"];
             }
         }
       

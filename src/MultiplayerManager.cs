@@ -674,12 +674,12 @@ public class MultiplayerManager : MonoBehaviour
                     messageBox.AddMessage(localPlayer.GetComponent<PhotonView>().owner.name, msg, localPlayer.GetComponent<Player>().ring.GetComponent<SpriteRenderer>().color);
                 }
             }
-			gameMode.OnPlayerDeath((int)playerData["targetPlayerId"], currentMod, (int)playerData["attackerPlayerID"]);
-
             if (playerData.ContainsKey("attackerPlayerID"))
             {
                 messageBox.AddMessage(PhotonView.Find((int)playerData["attackerPlayerID"]).GetComponent<PhotonView>().owner.name, " has " + BannedWords.GetKillWord() + " " + PhotonView.Find((int)playerData["targetPlayerId"]).GetComponent<PhotonView>().owner.name, PhotonView.Find((int)playerData["attackerPlayerID"]).GetComponent<Player>().ring.GetComponent<SpriteRenderer>().color);
             }
+
+			gameMode.OnPlayerDeath((int)playerData["targetPlayerId"], currentMod, (int)playerData["attackerPlayerID"]);
         }
     }
 

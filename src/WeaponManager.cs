@@ -239,6 +239,9 @@ public class WeaponManager : MonoBehaviour
 			initialised = true;
 		}
 
+		// The HUD shows the local player's ammo, not that of a remote copy.
+		if(!GetComponent<PhotonView>().isMine)
+			return;
 		mpManager.inGameUI.UpdateAmmo(currentWeapon.CurrentClip(), currentWeapon.GetAmmo(), currentWeapon.IsReloadable(), currentWeapon.IsInfinite());
 	}
 

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using Host;
 
 /// <summary>Starts devices through the host's driver on a fresh data folder, as README's start command does.</summary>
@@ -23,11 +25,13 @@ static class Devices
 
     /// <summary>
     /// Names the devices, takes them to the lobby, has device 1 create a room (holding K, which forces
-    /// king of the hill: pistol and knife) and the others join it with its Room1 button.
+    /// king of the hill: pistol and knife) and the others join it with their Room1 button.
     /// </summary>
-    public static Driver InRoom(params string[] names)
+    public static Driver InRoom(params string[] names) { return InRoom(NewDataFolder(), names); }
+
+    public static Driver InRoom(string data, params string[] names)
     {
-        Driver driver = Start(names.Length);
+        Driver driver = Start(names.Length, data);
         string commands = string.Empty;
         for (int n = 1; n <= names.Length; n++)
         {
@@ -40,5 +44,35 @@ static class Devices
         }
         driver.Run(commands);
         return driver;
+    }
+
+    /// <summary>Points device n's mouse at the first enemy it shows (its own player is at the screen's centre).</summary>
+    public static void AimAtEnemy(Driver driver, int n)
+    {
+        Match enemy = Regex.Match(driver.Run(n + " show"), @"Enemy Player\(Clone\) at .* screen \((-?\d+), (-?\d+)\)");
+        driver.Run(n + " mouse " + enemy.Groups[1].Value + " " + enemy.Groups[2].Value);
+    }
+
+    /// <summary>Where device n shows an object, e.g. its own player ("Ally Player(Clone)").</summary>
+    public static (int, int) Position(string screen, int n, string tagAndName)
+    {
+        Match at = Regex.Match(screen, @"\[" + n + @"\] " + Regex.Escape(tagAndName) + @" at \((-?\d+), (-?\d+)\)");
+        return (int.Parse(at.Groups[1].Value), int.Parse(at.Groups[2].Value));
+    }
+
+    /// <summary>Walks device n's player to a point with the H1 and V1 axes (160 units a second).</summary>
+    public static string Walk(Driver driver, int n, (int, int) to)
+    {
+        (int x, int y) = Position(driver.Run(n + " show"), n, "Ally Player(Clone)");
+        return driver.Run(n + " axis H1 " + System.Math.Sign(to.Item1 - x) + "\nwait " + (System.Math.Abs(to.Item1 - x) / 160f).ToString(CultureInfo.InvariantCulture) + "\n" + n + " axis H1 0\n"
+            + n + " axis V1 " + -System.Math.Sign(to.Item2 - y) + "\nwait " + (System.Math.Abs(to.Item2 - y) / 160f).ToString(CultureInfo.InvariantCulture) + "\n" + n + " axis V1 0\nwait 0.2\n" + n + " show");
+    }
+
+    public static string Log(string data, int n)
+    {
+        using (StreamReader reader = new StreamReader(new FileStream(Path.Combine(data, n.ToString(), "Player.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+        {
+            return reader.ReadToEnd();
+        }
     }
 }

@@ -1,0 +1,54 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Host;
+using Xunit;
+
+public class MatchTests
+{
+    static readonly (int, int)[] SquareSpawns = { (-70, -70), (70, -70), (-70, 70), (70, 70) };
+
+    [Fact]
+    public void RoundStartsWithColourSlotsTheRoomsLevelAFreshHudAndTheMastersClock()
+    {
+        string data = Devices.NewDataFolder();
+        Driver driver = Devices.InRoom(data, "Ace", "Bob", "Cid");
+        string screens = driver.Run("wait 5\n1 show\n2 show");
+        foreach (int n in new[] { 1, 2 })
+        {
+            Assert.Contains("[" + n + "] screen: InGameScreen", screens);
+            Assert.Contains("[" + n + "] Health: 100", screens);
+            Assert.Contains("[" + n + "] Armour: 0", screens);
+            Assert.Contains("[" + n + "] Kills: 0", screens);
+            Assert.Contains("[" + n + "] Deaths: 0", screens);
+            Assert.Contains("[" + n + "] Ammo: 12/72", screens);
+            Assert.Contains(Devices.Position(screens, n, "Ally Player(Clone)"), SquareSpawns);
+        }
+        Assert.Matches(@"\[1\] Line\d: Bob has joined the game. KILL HIM!", screens);
+        Assert.Matches(@"\[2\] Line\d: Ace has joined the game. KILL HIM!", screens);
+        Assert.Equal(Regex.Match(screens, @"\[1\] Time: (.*)").Groups[1].Value, Regex.Match(screens, @"\[2\] Time: (.*)").Groups[1].Value);
+        Assert.Contains("<Player Colour Is Set To: co1>", Devices.Log(data, 2));
+
+        // Cid joins in the second round, on the level the room's "l" names (Level2: spawners on a diamond).
+        string late = driver.Run("wait 130\n3 click Room1\nwait 3\n3 show");
+        Assert.Contains("[3] PowerupSpawner PickupSpawner2 at (300, 0)", late);
+        Assert.Contains("<Player Colour Is Set To: co2>", Devices.Log(data, 3));
+    }
+
+    [Fact]
+    public void MovingAimingFiringReloadingAndCyclingWeapons()
+    {
+        Driver driver = Devices.InRoom("Ace", "Bob");
+        (int x, int y) = Devices.Position(driver.Run("1 show"), 1, "Ally Player(Clone)");
+        string moved = driver.Run("1 axis H1 1\nwait 1\n1 axis H1 0\n1 axis V1 -1\nwait 0.5\n1 axis V1 0\n1 show");
+        Assert.Equal((x + 160, y + 80), Devices.Position(moved, 1, "Ally Player(Clone)"));
+
+        // The pistol fires about three shots a second; once the clip is empty it is refilled from the reserve.
+        string fired = driver.Run("1 mouse 0 360\n1 mousebutton 0 down\nwait 0.9\n1 show\nwait 4\n1 mousebutton 0 up\n1 show");
+        Assert.Contains("[1] Ammo: 9/72", fired);
+        Assert.Contains("[1] Ammo: 10/60", fired);
+
+        string cycled = driver.Run("1 click CycleWeapon\n1 show\n1 click CycleWeapon\n1 show");
+        Assert.Contains("[1] Ammo: 999/0", cycled);
+        Assert.Contains("[1] Ammo: 10/60", cycled.Substring(cycled.IndexOf("999/0")));
+    }
+}

@@ -82,7 +82,6 @@ public class Powerup : MonoBehaviour
             {
                 GetComponent<SpriteRenderer>().enabled = false;
                 GetComponent<BoxCollider2D>().enabled = false;
-                spawnerParent.availableToSpawn = true; // Set to available again, before the pickup has time to be Destroyed
                 mpManager.TriggerRPC("DestroyPickup", PhotonTargets.All, this.GetComponent<PhotonView>().viewID); // Don't destroy it on our version of the object, instead call an RPC which destroys all of them for everyone at the same time.
             }
             else

@@ -50,7 +50,7 @@ static class Devices
     public static void AimAtEnemy(Driver driver, int n)
     {
         Match enemy = Regex.Match(driver.Run(n + " show"), @"Enemy Player\(Clone\) at .* screen \((-?\d+), (-?\d+)\)");
-        driver.Run(n + " mouse " + enemy.Groups[1].Value + " " + enemy.Groups[2].Value);
+        driver.Run(n + " mouse " + enemy.Groups[1].Value + " " + enemy.Groups[2].Value + "\nwait 0.1");
     }
 
     /// <summary>Where device n shows an object, e.g. its own player ("Ally Player(Clone)").</summary>

@@ -51,4 +51,45 @@ public class MatchTests
         Assert.Contains("[1] Ammo: 999/0", cycled);
         Assert.Contains("[1] Ammo: 10/60", cycled.Substring(cycled.IndexOf("999/0")));
     }
+
+    [Fact]
+    public void HitsAreCheckedByTheMasterAndKillsCountInStreaksFeedsAndAchievements()
+    {
+        string data = Devices.NewDataFolder();
+        Driver driver = Devices.InRoom(data, "Ace", "Bob");
+        Devices.AimAtEnemy(driver, 2);
+        string hit = driver.Run("2 mousebutton 0 down\nwait 0.1\n2 mousebutton 0 up\nwait 0.5\n1 show");
+        Assert.Contains("[1] Health: 75", hit);
+
+        string kills = string.Empty;
+        for (int kill = 0; kill < 2; kill++)
+        {
+            Devices.AimAtEnemy(driver, 1);
+            kills += driver.Run("1 mousebutton 0 down\nwait 1.4\n1 mousebutton 0 up\nwait 3\n1 show\n2 show");
+        }
+        Assert.Contains("[1] Kills: 2", kills);
+        Assert.Contains("[2] Deaths: 2", kills);
+        Assert.Matches(@"\[1\] Line\d: AceDOUBLE KILL!!!", kills);
+        Assert.Matches(@"\[1\] Line\d: Ace has \w[\w ]* Bob", kills);
+        Assert.Matches(@"\[2\] Line\d: Ace has \w[\w ]* Bob", kills);
+        Assert.Contains("\"kill25Progress\":\"i2\"", File.ReadAllText(Path.Combine(data, "1", "PlayerPrefs.json")));
+    }
+
+    [Fact]
+    public void TheKilledPlayerDiesThenRespawnsAtASpawnPointWithFullHealthAndPlaysOn()
+    {
+        string data = Devices.NewDataFolder();
+        Driver driver = Devices.InRoom(data, "Ace", "Bob");
+        Devices.AimAtEnemy(driver, 1);
+        string dead = driver.Run("1 mousebutton 0 down\nwait 1.4\n1 mousebutton 0 up\nwait 0.3\n2 show");
+        Assert.Contains("[2] Deaths: 1", dead);
+        Assert.DoesNotContain("[2] Ally", dead);
+
+        string respawned = driver.Run("wait 2\n2 show");
+        Assert.Contains("[2] Health: 100", respawned);
+        Assert.Contains(Devices.Position(respawned, 2, "Ally Player(Clone)"), SquareSpawns);
+
+        Devices.AimAtEnemy(driver, 2);
+        Assert.Contains("[1] Health: 75", driver.Run("2 mousebutton 0 down\nwait 0.1\n2 mousebutton 0 up\nwait 0.5\n1 show"));
+    }
 }

@@ -122,13 +122,14 @@ namespace Host
             Btn("ViewStats", screen, title.ViewStats);
             Btn("ViewShop", screen, title.ViewShop);
             Btn("MoreGames", screen, title.MoreGames);
-            title.adButton = Btn("ShowAdPurchaseScreen", screen, title.ShowAdPurchaseScreen).gameObject;
+            // Named without "Screen": MainMenu takes every such name under Interface for a screen.
+            title.adButton = Btn("ShowAdPurchase", screen, title.ShowAdPurchaseScreen).gameObject;
             mm.AIToggle = Ui("AIToggle", screen).AddComponent<Toggle>();
             mm.AIToggle.onValueChanged.AddListener(on => mm.SetToAIMode());
             title.purchaseScreen = Ui("AdPurchasePopup", screen);
             title.purchaseScreenText = Txt("AdPurchaseText", title.purchaseScreen.transform);
             Btn("DisableAdPurchase", title.purchaseScreen.transform, mm.DisableAdPurchase);
-            Btn("CloseAdPurchaseScreen", title.purchaseScreen.transform, title.CloseAdPurchaseScreen);
+            Btn("CloseAdPurchase", title.purchaseScreen.transform, title.CloseAdPurchaseScreen);
             title.purchaseScreen.SetActive(false);
             Img("Advert", screen).gameObject.AddComponent<LoadAdvert>();
         }

@@ -47,8 +47,8 @@ public class LobbyScreen : MonoBehaviour {
         _versionText = GameObject.Find("versionText").GetComponent<Text>();
         _serverLocation = GameObject.Find("ServerLoc").GetComponent<Text>();
 
-        rank.text = XPSystem.GetCurrentRank();
         XPSystem.CalculateLevel(_mpManager.GlobalPlayerStats.Experience);
+        rank.text = XPSystem.GetCurrentRank();
         // XP still needed for the next level; levelXPValues must hold an entry at currentLevel +
         // 1, and the level shown is currentLevel + 2 because levels display one-based.
         xpToGo.text = (XPSystem.levelXPValues[XPSystem.currentLevel + 1] - _mpManager.GlobalPlayerStats.Experience).ToString() + "xp to level " + (XPSystem.currentLevel + 2).ToString();

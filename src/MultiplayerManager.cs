@@ -320,6 +320,11 @@ public class MultiplayerManager : MonoBehaviour
     {
         _connected = true;
     }
+    // The lobby's own handler never hears a failed join: the loading screen hides it while joining.
+    void OnPhotonJoinRoomFailed(object[] codeAndMsg)
+    {
+        _mainMenu.SwitchMode(GameState.RoomScreen);
+    }
     void OnFailedToConnectToPhoton()
     {
         Debug.Log("FAILED TO CONNECT TO PHOTON!");

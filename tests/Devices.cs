@@ -27,9 +27,9 @@ static class Devices
     /// Names the devices, takes them to the lobby, has device 1 create a room (holding K, which forces
     /// king of the hill: pistol and knife) and the others join it with their Room1 button.
     /// </summary>
-    public static Driver InRoom(params string[] names) { return InRoom(NewDataFolder(), names); }
+    public static Driver InRoom(params string[] names) { return InRoomAt(NewDataFolder(), names); }
 
-    public static Driver InRoom(string data, params string[] names)
+    public static Driver InRoomAt(string data, params string[] names)
     {
         Driver driver = Start(names.Length, data);
         string commands = string.Empty;

@@ -11,7 +11,7 @@ public class MatchTests
     public void RoundStartsWithColourSlotsTheRoomsLevelAFreshHudAndTheMastersClock()
     {
         string data = Devices.NewDataFolder();
-        Driver driver = Devices.InRoom(data, "Ace", "Bob", "Cid");
+        Driver driver = Devices.InRoomAt(data, "Ace", "Bob", "Cid");
         string screens = driver.Run("wait 5\n1 show\n2 show");
         foreach (int n in new[] { 1, 2 })
         {
@@ -50,13 +50,19 @@ public class MatchTests
         string cycled = driver.Run("1 click CycleWeapon\n1 show\n1 click CycleWeapon\n1 show");
         Assert.Contains("[1] Ammo: 999/0", cycled);
         Assert.Contains("[1] Ammo: 10/60", cycled.Substring(cycled.IndexOf("999/0")));
+
+        // A picked-up shotgun is disposable: once it is empty, the pistol comes back and the shotgun is gone.
+        Assert.Contains("[1] Ammo: 6/29", Devices.Walk(driver, 1, (250, 250)));
+        Devices.Walk(driver, 1, (100, 100));
+        string emptied = driver.Run("1 mousebutton 0 down\nwait 40\n1 mousebutton 0 up\n1 show\n1 click CycleWeapon\n1 click CycleWeapon\n1 show");
+        Assert.Equal(2, Regex.Matches(emptied, @"\[1\] Ammo: \d+/60").Count);
     }
 
     [Fact]
     public void HitsAreCheckedByTheMasterAndKillsCountInStreaksFeedsAndAchievements()
     {
         string data = Devices.NewDataFolder();
-        Driver driver = Devices.InRoom(data, "Ace", "Bob");
+        Driver driver = Devices.InRoomAt(data, "Ace", "Bob");
         Devices.AimAtEnemy(driver, 2);
         string hit = driver.Run("2 mousebutton 0 down\nwait 0.1\n2 mousebutton 0 up\nwait 0.5\n1 show");
         Assert.Contains("[1] Health: 75", hit);
@@ -79,7 +85,7 @@ public class MatchTests
     public void TheKilledPlayerDiesThenRespawnsAtASpawnPointWithFullHealthAndPlaysOn()
     {
         string data = Devices.NewDataFolder();
-        Driver driver = Devices.InRoom(data, "Ace", "Bob");
+        Driver driver = Devices.InRoomAt(data, "Ace", "Bob");
         Devices.AimAtEnemy(driver, 1);
         string dead = driver.Run("1 mousebutton 0 down\nwait 1.4\n1 mousebutton 0 up\nwait 0.3\n2 show");
         Assert.Contains("[2] Deaths: 1", dead);
@@ -91,5 +97,44 @@ public class MatchTests
 
         Devices.AimAtEnemy(driver, 2);
         Assert.Contains("[1] Health: 75", driver.Run("2 mousebutton 0 down\nwait 0.1\n2 mousebutton 0 up\nwait 0.5\n1 show"));
+    }
+
+    [Fact]
+    public void PickupsSpawnOnTheLevelApplyOnTouchOnMasterAndNonMasterAndGoEverywhere()
+    {
+        Driver driver = Devices.InRoom("Ace", "Bob");
+        string spawned = driver.Run("wait 1\n1 show\n2 show");
+        foreach (int n in new[] { 1, 2 })
+        {
+            Assert.Contains("[" + n + "] Powerup ShotgunPickup(Clone) at (250, 250)", spawned);
+            Assert.Contains("[" + n + "] Powerup LandMinePickup(Clone) at (250, -250)", spawned);
+        }
+
+        // Bob (not the master) takes the shotgun, Ace (the master) the mine; both go on both devices.
+        Assert.Contains("[2] Ammo: 6/29", Devices.Walk(driver, 2, (250, 250)));
+        Devices.Walk(driver, 1, (250, -250));
+        string taken = driver.Run("wait 0.2\n1 show\n2 show");
+        Assert.DoesNotContain("ShotgunPickup", taken);
+        Assert.DoesNotContain("LandMinePickup", taken);
+        Assert.Contains("[1] Bomb LandMine(Clone)", driver.Run("1 click DropBomb\nwait 0.2\n1 show"));
+
+        // The freed spawner spawns again.
+        Devices.Walk(driver, 2, (70, 70));
+        Assert.Matches(@"\[2\] Powerup \w+\(Clone\) at \(250, 250\)", driver.Run("wait 10\n2 show"));
+    }
+
+    [Fact]
+    public void AnEnemyTouchingAMineSetsItOffAndTakesDamageFallingOffWithDistance()
+    {
+        Driver driver = Devices.InRoom("Ace", "Bob");
+        Devices.Walk(driver, 1, (250, -250));
+        driver.Run("1 click DropBomb");
+        Devices.Walk(driver, 1, (90, -250));
+
+        // Bob walks over the mine and stops 80 below its centre, 60 from it to his edge: (int)(100 / 150 * (150 - 60)) = 59 damage.
+        Assert.Contains("[2] Bomb LandMine(Clone)", Devices.Walk(driver, 2, (250, -330)));
+        string exploded = driver.Run("wait 1.5\n1 show\n2 show");
+        Assert.Contains("[2] Health: 41", exploded);
+        Assert.DoesNotContain("Bomb LandMine", exploded);
     }
 }

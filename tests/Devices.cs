@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Host;
 
@@ -66,6 +68,20 @@ static class Devices
         (int x, int y) = Position(driver.Run(n + " show"), n, "Ally Player(Clone)");
         return driver.Run(n + " axis H1 " + System.Math.Sign(to.Item1 - x) + "\nwait " + (System.Math.Abs(to.Item1 - x) / 160f).ToString(CultureInfo.InvariantCulture) + "\n" + n + " axis H1 0\n"
             + n + " axis V1 " + -System.Math.Sign(to.Item2 - y) + "\nwait " + (System.Math.Abs(to.Item2 - y) / 160f).ToString(CultureInfo.InvariantCulture) + "\n" + n + " axis V1 0\nwait 0.2\n" + n + " show");
+    }
+
+    /// <summary>A data folder whose device n starts with these PlayerPrefs (a returning player).</summary>
+    public static string Seeded(int n, string prefs)
+    {
+        string data = NewDataFolder();
+        Directory.CreateDirectory(Path.Combine(data, n.ToString()));
+        File.WriteAllText(Path.Combine(data, n.ToString(), "PlayerPrefs.json"), prefs);
+        return data;
+    }
+
+    public static Dictionary<string, string> Prefs(string data, int n)
+    {
+        return JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(data, n.ToString(), "PlayerPrefs.json")));
     }
 
     public static string Log(string data, int n)

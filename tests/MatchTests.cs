@@ -78,7 +78,7 @@ public class MatchTests
         Assert.Matches(@"\[1\] Line\d: AceDOUBLE KILL!!!", kills);
         Assert.Matches(@"\[1\] Line\d: Ace has \w[\w ]* Bob", kills);
         Assert.Matches(@"\[2\] Line\d: Ace has \w[\w ]* Bob", kills);
-        Assert.Contains("\"kill25Progress\":\"i2\"", File.ReadAllText(Path.Combine(data, "1", "PlayerPrefs.json")));
+        Assert.Equal("i2", Devices.Prefs(data, 1)["kill25Progress"]);
     }
 
     [Fact]
@@ -136,5 +136,20 @@ public class MatchTests
         string exploded = driver.Run("wait 1.5\n1 show\n2 show");
         Assert.Contains("[2] Health: 41", exploded);
         Assert.DoesNotContain("Bomb LandMine", exploded);
+    }
+
+    [Fact]
+    public void AnEquippedDroneJoinsFollowsItsOwnerFiresAtAnEnemyAndIsShotDown()
+    {
+        string data = Devices.Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"EquippedDrone\":\"sScoutDrone\",\"ScoutDrone Owned\":\"i1\"}");
+        Driver driver = Devices.InRoomAt(data, "Ace", "Bob");
+        string moved = Devices.Walk(driver, 1, (-230, 70)) + driver.Run("wait 1\n1 show\n2 show");
+        Assert.Equal((-200, 100), Devices.Position(moved.Substring(moved.LastIndexOf("[1] screen")), 1, "Drone ScoutDrone(Clone)"));
+        Assert.Contains("[2] Drone ScoutDrone(Clone)", moved);
+        Assert.Matches(@"\[2\] Health: [1-9]\d\n", moved);
+
+        Match drone = Regex.Match(moved, @"\[2\] Drone ScoutDrone\(Clone\) at .* screen \((\d+), (\d+)\)");
+        string shot = driver.Run("2 mouse " + drone.Groups[1].Value + " " + drone.Groups[2].Value + "\nwait 0.1\n2 mousebutton 0 down\nwait 1\n2 mousebutton 0 up\nwait 0.5\n1 show\n2 show");
+        Assert.DoesNotContain("Drone ScoutDrone", shot);
     }
 }

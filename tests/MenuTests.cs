@@ -1,50 +1,26 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 using Host;
 using Xunit;
 
 public class MenuTests
 {
-    /// <summary>A data folder whose device n starts with these PlayerPrefs (a returning player).</summary>
-    static string Seeded(int n, string prefs)
-    {
-        string data = Devices.NewDataFolder();
-        Directory.CreateDirectory(Path.Combine(data, n.ToString()));
-        File.WriteAllText(Path.Combine(data, n.ToString(), "PlayerPrefs.json"), prefs);
-        return data;
-    }
-
-    static Dictionary<string, string> Prefs(string data, int n)
-    {
-        return JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(data, n.ToString(), "PlayerPrefs.json")));
-    }
-
-    static string Log(string data, int n)
-    {
-        using (FileStream file = new FileStream(Path.Combine(data, n.ToString(), "Player.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-        {
-            return new StreamReader(file).ReadToEnd();
-        }
-    }
-
     [Fact]
     public void FirstStartFiltersTheNameAndARestartOpensTheTitle()
     {
         string data = Devices.NewDataFolder();
         Driver driver = Devices.Start(1, data);
         Assert.Contains("[1] screen: InitialNameScreen", driver.Run("1 click SaveName\n1 show"));
-        Assert.False(Prefs(data, 1).ContainsKey("Initialised"));
+        Assert.False(Devices.Prefs(data, 1).ContainsKey("Initialised"));
 
         Assert.Contains("[1] screen: TitleScreen", driver.Run(Devices.Named(1, "Scrapper") + "1 show"));
         BannedWords.LoadWords();
-        Assert.Contains(Prefs(data, 1)["PlayerName"].Substring(1), BannedWords.NiceNames);
+        Assert.Contains(Devices.Prefs(data, 1)["PlayerName"].Substring(1), BannedWords.NiceNames);
 
         Assert.Contains("[1] screen: NameScreen", driver.Run("1 click StartGame\nwait 2\n1 click ChangeName\n1 show"));
         string lobby = driver.Run(Devices.Named(1, "Ace") + "wait 2\n1 show");
         Assert.Contains("[1] screen: RoomScreen", lobby);
         Assert.Contains("[1] PlayerName: Ace", lobby);
-        Assert.Equal("sAce", Prefs(data, 1)["PlayerName"]);
+        Assert.Equal("sAce", Devices.Prefs(data, 1)["PlayerName"]);
 
         Assert.Contains("[1] screen: TitleScreen", Devices.Start(1, data).Run("1 show"));
     }
@@ -52,7 +28,7 @@ public class MenuTests
     [Fact]
     public void LobbyShowsThePlayerAndPagesTheRoomsFourAtATime()
     {
-        string data = Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"Credits\":\"i1234\",\"Experience\":\"i20000\"}");
+        string data = Devices.Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"Credits\":\"i1234\",\"Experience\":\"i20000\"}");
         Driver driver = Devices.Start(7, data);
         string commands = "1 click StartGame\n";
         for (int n = 2; n <= 7; n++)
@@ -82,7 +58,7 @@ public class MenuTests
         string title = driver.Run("1 click GoToMainMenu\nwait 4\n1 show\n7 show");
         Assert.Contains("[1] screen: TitleScreen", title);
         Assert.Contains("[7] PlayersOnline: 6", title);
-        Assert.True(Prefs(data, 1).ContainsKey("TimePlayed"));
+        Assert.True(Devices.Prefs(data, 1).ContainsKey("TimePlayed"));
     }
 
     [Fact]
@@ -115,7 +91,7 @@ public class MenuTests
     [Fact]
     public void StatsShowTheSavedTotalsAndAchievements()
     {
-        string data = Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"TotalKills\":\"i42\",\"TotalDeaths\":\"i17\",\"BestKillStreak\":\"i6\",\"ShotsFired\":\"i200\","
+        string data = Devices.Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"TotalKills\":\"i42\",\"TotalDeaths\":\"i17\",\"BestKillStreak\":\"i6\",\"ShotsFired\":\"i200\","
             + "\"ShotsHit\":\"i50\",\"Credits\":\"i1234\",\"Experience\":\"i2000\",\"kill25Unlocked\":\"i1\",\"kill25Progress\":\"i42\",\"kill100Unlocked\":\"i0\",\"kill100Progress\":\"i42\"}");
         Driver driver = Devices.Start(1, data);
         string stats = driver.Run("1 click ViewStats\n1 show");
@@ -131,7 +107,7 @@ public class MenuTests
     [Fact]
     public void ShopSellsForCreditsAndAnEquippedDroneJoinsTheMatch()
     {
-        string data = Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"Credits\":\"i600\"}");
+        string data = Devices.Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"Credits\":\"i600\"}");
         Driver driver = Devices.Start(1, data);
         string shop = driver.Run("1 click ViewShop\nwait 1\n1 show\n1 click HeavyDrone\n1 show");
         Assert.Contains("[1] CurrentMoney: CURRENT CREDITS: 600", shop);
@@ -161,7 +137,7 @@ public class MenuTests
         string title = driver.Run("1 click HidePopupMessage\n" + Devices.Named(1, "Ace") + Devices.Named(2, "Bob") + "wait 3\n1 click MoreGames\n1 click ShowAdPurchase\n1 show");
         Assert.Contains("[1] button ShowAdPurchase", title);
         Assert.Contains("[1] AdPurchaseText: Tired of adverts between matches?  Disable them for only $0.99", title);
-        Assert.Contains("[Analytics] More Games / ButtonClicked / Title Screen", Log(data, 1));
+        Assert.Contains("[Analytics] More Games / ButtonClicked / Title Screen", Devices.Log(data, 1));
 
         string shop = driver.Run("1 click CloseAdPurchase\n1 click ViewShop\nwait 1\n1 click Credits2000\n1 show\n1 click PurchaseItemWithMoney\n1 show");
         Assert.Contains("[1] Credits2000/Price: $0.99", shop);
@@ -173,12 +149,12 @@ public class MenuTests
         Assert.Contains("[1] CurrentMoney: CURRENT CREDITS: 0", restored);
 
         driver.Run("1 click Quit\nwait 1\n1 click StartGame\n2 click StartGame\nwait 2\n1 click CreateRoom\nwait 3\n2 click Room1\nwait 123");
-        string credits = Prefs(data, 2)["Credits"];
+        string credits = Devices.Prefs(data, 2)["Credits"];
         string results = driver.Run("2 click RewardVideo\nwait 1\n2 show");
         Assert.Contains("[2] screen: DeathmatchResultsScreen", results);
         Assert.DoesNotContain("FREE CREDITS", results);
-        Assert.Equal(credits, Prefs(data, 2)["Credits"]);
-        Assert.Contains("[Analytics] Fyber Advert / AdShown / DeathmatchResultsScreen", Log(data, 2));
+        Assert.Equal(credits, Devices.Prefs(data, 2)["Credits"]);
+        Assert.Contains("[Analytics] Fyber Advert / AdShown / DeathmatchResultsScreen", Devices.Log(data, 2));
     }
 
     [Fact]

@@ -26,25 +26,31 @@ static class Devices
     }
 
     /// <summary>
-    /// Names the devices, takes them to the lobby, has device 1 create a room (holding K, which forces
-    /// king of the hill: pistol and knife) and the others join it with their Room1 button.
+    /// Names the first devices and takes them to the lobby, where device 1 creates a room holding K
+    /// (which forces king of the hill: pistol and knife); any further devices stay on their first screen.
     /// </summary>
-    public static Driver InRoom(params string[] names) { return InRoomAt(NewDataFolder(), names); }
-
-    public static Driver InRoomAt(string data, params string[] names)
+    public static Driver Lobby(string data, int count, params string[] names)
     {
-        Driver driver = Start(names.Length, data);
+        Driver driver = Start(count, data);
         string commands = string.Empty;
         for (int n = 1; n <= names.Length; n++)
         {
             commands += Named(n, names[n - 1]) + n + " click StartGame\n";
         }
-        commands += "wait 2\n1 key K down\n1 click CreateRoom\nwait 3\n1 key K up\n";
+        driver.Run(commands + "wait 2\n1 key K down\n1 click CreateRoom\nwait 3\n1 key K up");
+        return driver;
+    }
+
+    /// <summary>As Lobby, and the others join device 1's room with their Room1 button.</summary>
+    public static Driver InRoom(params string[] names) { return InRoomAt(NewDataFolder(), names); }
+
+    public static Driver InRoomAt(string data, params string[] names)
+    {
+        Driver driver = Lobby(data, names.Length, names);
         for (int n = 2; n <= names.Length; n++)
         {
-            commands += n + " click Room1\nwait 3\n";
+            driver.Run(n + " click Room1\nwait 3");
         }
-        driver.Run(commands);
         return driver;
     }
 

@@ -5,24 +5,11 @@ using Xunit;
 
 public class LeavingAndBotTests
 {
-    /// <summary>Names the devices and takes them to the lobby; device 1 holds K while creating its room (king of the hill: pistol).</summary>
-    static Driver Lobby(string data, int count, string[] names)
-    {
-        Driver driver = Devices.Start(count, data);
-        string commands = string.Empty;
-        for (int n = 1; n <= names.Length; n++)
-        {
-            commands += Devices.Named(n, names[n - 1]) + n + " click StartGame\n";
-        }
-        driver.Run(commands + "wait 2\n1 key K down\n1 click CreateRoom\nwait 3\n1 key K up");
-        return driver;
-    }
-
     [Fact]
     public void ALeaverFreesItsSlotAndLabelAndTheNewMasterKeepsTheGameGoing()
     {
         string data = Devices.NewDataFolder();
-        Driver driver = Lobby(data, 3, new[] { "Ace", "Bob", "Cid" });
+        Driver driver = Devices.Lobby(data, 3, "Ace", "Bob", "Cid");
         // Round one is over; Cid joins and plays while Ace, the master, quits from the results screen.
         string left = driver.Run("2 click Room1\nwait 125\n3 click Room1\nwait 3\n1 click QuitCurrentGame\nwait 0.5\n1 show\n3 show");
         Assert.Contains("[1] screen: TitleScreen", left);
@@ -41,7 +28,7 @@ public class LeavingAndBotTests
     [Fact]
     public void TheBotStartsByItselfHuntsAndShootsTheNearEnemyAndReadiesOnTheResults()
     {
-        Driver driver = Lobby(Devices.NewDataFolder(), 2, new[] { "Ace" });
+        Driver driver = Devices.Lobby(Devices.NewDataFolder(), 2, "Ace");
         driver.Run(Devices.Named(2, "Bob") + "2 click AIToggle");
         // Ten seconds on the title, then five in the lobby, then into Ace's room.
         string menus = driver.Run("wait 9.9\n2 show\nwait 0.2\n2 show\nwait 4.8\n2 show\nwait 0.2\n2 show");

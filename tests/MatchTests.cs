@@ -11,8 +11,8 @@ public class MatchTests
     public void RoundStartsWithColourSlotsTheRoomsLevelAFreshHudAndTheMastersClock()
     {
         string data = Devices.NewDataFolder();
-        Driver driver = Devices.InRoomAt(data, "Ace", "Bob", "Cid");
-        string screens = driver.Run("wait 5\n1 show\n2 show");
+        Driver driver = Devices.Lobby(data, 3, "Ace", "Bob", "Cid");
+        string screens = driver.Run("2 click Room1\nwait 8\n1 show\n2 show");
         foreach (int n in new[] { 1, 2 })
         {
             Assert.Contains("[" + n + "] screen: InGameScreen", screens);

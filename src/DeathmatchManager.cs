@@ -602,7 +602,8 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
             tempEarnedCash = 0;
         }
         Debug.Log("PlayerCash: " + (tempEarnedCash + startScore));
-        mpManager.localPlayer.GetComponent<Player>().PlayerStats.EarnedCash = tempEarnedCash + startScore + (tempBonusScore/2);
+        // Added to the credits picked up this round (Player.GiveCash), which "=" threw away.
+        mpManager.localPlayer.GetComponent<Player>().PlayerStats.EarnedCash += tempEarnedCash + startScore + (tempBonusScore/2);
         _customPlayerProperties["k"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.Kills;
         _customPlayerProperties["ks"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.HighestKillStreak;
         _customPlayerProperties["d"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.Death;

@@ -230,7 +230,8 @@ namespace Host
                 bar.credits = Txt("Credits", bar.transform);
                 bar.xp = Txt("Xp", bar.transform);
                 bar.ready = Btn("Ready", bar.transform, end.OnClickedReady);
-                bar.imageReady = Img("ImageReady", bar.transform).gameObject;
+                // The ready mark reads "Ready" (art is blank), so that `show` prints it.
+                bar.imageReady = Txt("ImageReady", bar.transform, "Ready").gameObject;
                 bar.imageReady.SetActive(false);
                 results.resultBars.Add(bar.gameObject);
             }

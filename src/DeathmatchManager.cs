@@ -602,7 +602,7 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
             tempEarnedCash = 0;
         }
         Debug.Log("PlayerCash: " + (tempEarnedCash + startScore));
-        // Added to the credits picked up this round (Player.GiveCash), which "=" threw away.
+        // Credits picked up during the round (Player.GiveCash) are kept.
         mpManager.localPlayer.GetComponent<Player>().PlayerStats.EarnedCash += tempEarnedCash + startScore + (tempBonusScore/2);
         _customPlayerProperties["k"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.Kills;
         _customPlayerProperties["ks"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.HighestKillStreak;

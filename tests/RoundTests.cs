@@ -1,16 +1,10 @@
+using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
-using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
 public class RoundTests
 {
-    static string Prefs(string data, int n)
-    {
-        return File.ReadAllText(Path.Combine(data, n.ToString(), "PlayerPrefs.json"));
-    }
-
     /// <summary>Device n fires for some seconds at the first enemy it shows, then runs the commands given.</summary>
     static string Fire(Driver driver, int n, string seconds, string then)
     {
@@ -54,7 +48,7 @@ public class RoundTests
     public void AtZeroTheMasterEndsTheRoundEverywhereWithCreditsBonusAchievementCareerAndTheNextLevel()
     {
         string data = Devices.NewDataFolder();
-        Driver driver = Devices.InRoom(data, "Ace", "Bob");
+        Driver driver = Devices.InRoomAt(data, "Ace", "Bob");
         // Ace takes a credits pickup (50) on a spawner, goes up the hill (king of the hill), takes
         // the pistol again and kills Bob six times.
         Devices.Walk(driver, 1, (-250, 250));
@@ -77,11 +71,9 @@ public class RoundTests
         Assert.Contains("[1] AchievementTitle: Flawless Victory", boards);
         Assert.DoesNotContain("[2] AchievementTitle", boards);
         // The career keeps the pickup too; the achievement adds 1000 experience.
-        Assert.Contains("\"TotalKills\":\"i6\",\"TotalDeaths\":\"i0\"", Prefs(data, 1));
-        Assert.Contains("\"Credits\":\"i670\",\"Experience\":\"i1620\"", Prefs(data, 1));
-        Assert.Contains("\"flawlessvictoryUnlocked\":\"i1\"", Prefs(data, 1));
-        Assert.Contains("\"TotalDeaths\":\"i6\"", Prefs(data, 2));
-        Assert.Contains("\"Credits\":\"i40\",\"Experience\":\"i40\"", Prefs(data, 2));
+        Dictionary<string, string> ace = Devices.Prefs(data, 1), bob = Devices.Prefs(data, 2);
+        Assert.Equal(("i6", "i0", "i670", "i1620", "i1"), (ace["TotalKills"], ace["TotalDeaths"], ace["Credits"], ace["Experience"], ace["flawlessvictoryUnlocked"]));
+        Assert.Equal(("i6", "i40", "i40"), (bob["TotalDeaths"], bob["Credits"], bob["Experience"]));
 
         // The next round is on Level2 (spawners on a diamond), and the master has picked its submode.
         Assert.Contains("[1] PowerupSpawner PickupSpawner2 at (300, 0)", boards);
@@ -94,7 +86,7 @@ public class RoundTests
     {
         string data = Devices.NewDataFolder();
         Stopwatch sinceStart = Stopwatch.StartNew();
-        Driver driver = Devices.InRoom(data, "Ace", "Bob");
+        Driver driver = Devices.InRoomAt(data, "Ace", "Bob");
         Stopwatch sinceInRoom = Stopwatch.StartNew();
         Fire(driver, 1, "1.8", "wait 3");
         // Ace (first on the board) is ready: his bar is marked on both devices; Bob's is not.
@@ -118,7 +110,7 @@ public class RoundTests
         driver.Run("wait 121.5");
         long least = (long)sinceInRoom.Elapsed.TotalSeconds;
         Assert.Contains("[2] screen: TitleScreen", driver.Run("2 click QuitCurrentGame\nwait 0.1\n2 show"));
-        Assert.InRange(long.Parse(Regex.Match(Prefs(data, 2), "\"TimePlayed\":\"i(\\d+)").Groups[1].Value), least, (long)sinceStart.Elapsed.TotalSeconds);
+        Assert.InRange(long.Parse(Devices.Prefs(data, 2)["TimePlayed"].Substring(1)), least, (long)sinceStart.Elapsed.TotalSeconds);
         Assert.Contains("[1] StartingText: Starting in: 0", driver.Run("wait 12.9\n1 show"));
         string third = driver.Run("wait 1\n1 show");
         Assert.Contains("[1] screen: InGameScreen", third);

@@ -13,14 +13,7 @@ public class DangerZoneSubMode : MonoBehaviour, ISubMode
 
     public void PlayerInitialiseMode()
     {
-        LevelSettings level = dmManager.currentLevelSettings;
-        level.playerSpawns.SetMode("dz");
-        level.itemSpawns.SetMode("dz");
-        for (int i = 0; i < level.dangerZones.Length; i++)
-        {
-            level.dangerZones[i].SetActive(true);
-        }
-        level.hill.SetActive(false);
+        dmManager.currentLevelSettings.SetMode("dz", true, false);
 
         dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupDefaultGunMode();
     }

@@ -22,14 +22,7 @@ public class GoldenGunSubMode : MonoBehaviour, ISubMode
     {
         goldenGunKills = 0;
 
-        LevelSettings level = dmManager.currentLevelSettings;
-        level.playerSpawns.SetMode("gg");
-        level.itemSpawns.SetMode("gg");
-        for (int i = 0; i < level.dangerZones.Length; i++)
-        {
-            level.dangerZones[i].SetActive(false);
-        }
-        level.hill.SetActive(false);
+        dmManager.currentLevelSettings.SetMode("gg", false, false);
 
         dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupGoldenGunMode();
     }

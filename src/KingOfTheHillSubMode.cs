@@ -13,14 +13,7 @@ public class KingOfTheHillSubMode : MonoBehaviour, ISubMode
 
     public void PlayerInitialiseMode()
     {
-        LevelSettings level = dmManager.currentLevelSettings;
-        level.playerSpawns.SetMode("kh");
-        level.itemSpawns.SetMode("kh");
-        for (int i = 0; i < level.dangerZones.Length; i++)
-        {
-            level.dangerZones[i].SetActive(false);
-        }
-        level.hill.SetActive(true);
+        dmManager.currentLevelSettings.SetMode("kh", false, true);
 
         dmManager.mpManager.localPlayer.GetComponent<Player>().timeInHill = 0;
         dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupDefaultGunMode();

@@ -13,14 +13,7 @@ public class KnifeSubMode : MonoBehaviour, ISubMode
 
     public void PlayerInitialiseMode()
     {
-        LevelSettings level = dmManager.currentLevelSettings;
-        level.playerSpawns.SetMode("km");
-        level.itemSpawns.SetMode("km");
-        for (int i = 0; i < level.dangerZones.Length; i++)
-        {
-            level.dangerZones[i].SetActive(false);
-        }
-        level.hill.SetActive(false);
+        dmManager.currentLevelSettings.SetMode("km", false, false);
 
         dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupKnifeMode();
     }

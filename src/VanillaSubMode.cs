@@ -13,14 +13,7 @@ public class VanillaSubMode : MonoBehaviour, ISubMode
 
     public void PlayerInitialiseMode()
     {
-        LevelSettings level = dmManager.currentLevelSettings;
-        level.playerSpawns.SetMode("vdm");
-        level.itemSpawns.SetMode("vdm");
-        for (int i = 0; i < level.dangerZones.Length; i++)
-        {
-            level.dangerZones[i].SetActive(false);
-        }
-        level.hill.SetActive(false);
+        dmManager.currentLevelSettings.SetMode("vdm", false, false);
 
         dmManager.mpManager.localPlayer.GetComponent<WeaponManager>().SetupDefaultGunMode();
     }

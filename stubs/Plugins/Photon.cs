@@ -33,7 +33,7 @@ namespace Photon
 
 public enum PhotonTargets { All, Others, MasterClient }
 
-public enum CloudRegionCode { eu, us, asia, jp, au, usw, sa, cae, kr, @in, none }
+public enum CloudRegionCode { eu, none }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -102,7 +102,6 @@ public class PhotonStream
     }
 
     public bool isWriting { get; private set; }
-    public bool isReading { get { return !isWriting; } }
 
     public void SendNext(object value) { data.Add(value); }
     public object ReceiveNext() { return next < data.Count ? data[next++] : null; }

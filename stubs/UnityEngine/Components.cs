@@ -49,17 +49,14 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        [NonSerialized] public bool isPlaying;
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
-
         public static Camera main
         {
             get

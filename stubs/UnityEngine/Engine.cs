@@ -17,7 +17,6 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
-        internal static bool buildingAssets;
         static bool loadingScene;
         static HashSet<Object> pendingDestroy = new HashSet<Object>();
         static int pendingLevel = -1;
@@ -44,7 +43,6 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
-        public static string DataPath { get { return dataPath; } }
         public static void Print(string line) { print(line); }
         public static void FlushLog()
         {
@@ -55,7 +53,7 @@ namespace UnityEngine
         }
 
         /// <summary>While set, new game objects are assets (prefabs): outside the scene, never updated or found.</summary>
-        public static bool BuildingAssets { get { return buildingAssets; } set { buildingAssets = value; } }
+        public static bool BuildingAssets;
         public static void RegisterPrefab(string path, Object prefab) { prefabs[path] = prefab; }
         public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed).ToArray(); } }
 
@@ -173,11 +171,7 @@ namespace UnityEngine
             }
             try
             {
-                object result = m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
-                if (result is IEnumerator && method == "Start")
-                {
-                    ((MonoBehaviour)target).StartCoroutine((IEnumerator)result);
-                }
+                m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
             }
             catch (Exception e)
             {

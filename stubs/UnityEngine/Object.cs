@@ -43,7 +43,6 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Engine.Clone((GameObject)original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Engine.Clone((GameObject)original, position, rotation);
@@ -64,12 +63,11 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            isAsset = Engine.buildingAssets;
+            isAsset = Engine.BuildingAssets;
             bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
             _transform = rect ? new RectTransform() : new Transform();
             _transform.gameObject = this;
@@ -240,7 +238,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentValue;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -295,8 +293,6 @@ namespace UnityEngine
             set { localRotation = parentValue == null ? value : Inverse(parentValue.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 lossyScale
         {
             get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
@@ -308,10 +304,6 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
             set { rotation = Quaternion.Euler(0, 0, (float)Math.Atan2(-value.x, value.y) * Mathf.Rad2Deg); }
         }
-
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 translation) { position = position + rotation * translation; }

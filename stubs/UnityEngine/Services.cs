@@ -75,7 +75,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(message); }
-        public static void LogWarning(object message) { Write(message); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogException(Exception exception) { Write("Exception: " + exception); }
         public static void DrawRay(Vector3 start, Vector3 direction, Color color, float duration) { }
@@ -96,9 +95,7 @@ namespace UnityEngine
         static string FilePath { get { return Path.Combine(Engine.dataPath, "PlayerPrefs.json"); } }
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out object v) && v is int ? (int)v : defaultValue; }
-        public static string GetString(string key) { return GetString(key, string.Empty); }
+        public static int GetInt(string key) { return values.TryGetValue(key, out object v) && v is int ? (int)v : 0; }
         public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out object v) && v is string ? (string)v : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
@@ -125,7 +122,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer, WebGLPlayer }
+    public enum RuntimePlatform { LinuxPlayer, Android }
 
     public static class Application
     {

@@ -2,14 +2,10 @@
 // adAvailable stays false and nothing is shown.
 public class AdmobAd
 {
-    private static AdmobAd instance;
+    private static readonly AdmobAd instance = new AdmobAd();
 
     public static AdmobAd Instance()
     {
-        if (instance == null)
-        {
-            instance = new AdmobAd();
-        }
         return instance;
     }
 

@@ -8,19 +8,7 @@ namespace MG.Utils
 {
     public class Singleton<T> where T : class, new()
     {
-        private static T instance;
-
-        public static T Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = new T();
-                }
-                return instance;
-            }
-        }
+        public static T Instance { get; } = new T();
     }
 }
 

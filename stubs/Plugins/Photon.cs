@@ -167,7 +167,7 @@ public class PhotonView : Photon.MonoBehaviour
 
     internal void ExecuteRpc(string methodName, object[] parameters)
     {
-        foreach (UnityEngine.MonoBehaviour behaviour in GetComponents())
+        foreach (UnityEngine.MonoBehaviour behaviour in gameObject.GetComponents<UnityEngine.MonoBehaviour>())
         {
             for (Type t = behaviour.GetType(); t != null; t = t.BaseType)
             {
@@ -189,15 +189,10 @@ public class PhotonView : Photon.MonoBehaviour
         }
     }
 
-    internal UnityEngine.MonoBehaviour[] GetComponents()
-    {
-        return gameObject.GetComponents<UnityEngine.MonoBehaviour>();
-    }
-
     /// <summary>The owner's components write, the others read, in component order.</summary>
     internal void Serialize(PhotonStream stream)
     {
-        foreach (UnityEngine.MonoBehaviour behaviour in GetComponents())
+        foreach (UnityEngine.MonoBehaviour behaviour in gameObject.GetComponents<UnityEngine.MonoBehaviour>())
         {
             Engine.SendMessage(behaviour, "OnPhotonSerializeView", stream, new PhotonMessageInfo());
         }

@@ -5,19 +5,7 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform
     {
-        private static PlayGamesPlatform instance;
-
-        public static PlayGamesPlatform Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = new PlayGamesPlatform();
-                }
-                return instance;
-            }
-        }
+        public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
         public void Authenticate(Action<bool> callback)
         {

@@ -4,19 +4,7 @@ using System;
 
 public static class SponsorPayPluginMonoBehaviour
 {
-    private static SponsorPay.SponsorPayPlugin pluginInstance;
-
-    public static SponsorPay.SponsorPayPlugin PluginInstance
-    {
-        get
-        {
-            if (pluginInstance == null)
-            {
-                pluginInstance = new SponsorPay.SponsorPayPlugin();
-            }
-            return pluginInstance;
-        }
-    }
+    public static SponsorPay.SponsorPayPlugin PluginInstance { get; } = new SponsorPay.SponsorPayPlugin();
 }
 
 namespace SponsorPay

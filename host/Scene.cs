@@ -509,18 +509,12 @@ namespace Host
             {
                 points[i].localPosition = spawnPoints[i];
             }
-            PickupSpawner[] spawners = new PickupSpawner[spawnerPoints.Length];
-            for (int i = 0; i < spawners.Length; i++)
-            {
-                GameObject spawner = Obj("PickupSpawner" + (i + 1), root.transform);
-                spawner.tag = "PowerupSpawner";
-                spawner.transform.localPosition = spawnerPoints[i];
-                spawners[i] = spawner.AddComponent<PickupSpawner>();
-                spawners[i].pickups = ((PickupType[])Enum.GetValues(typeof(PickupType)))
-                    .Select(t => new PickupSpawner.Pickup { pickupType = t, distributionRatio = t <= PickupType.AmmoPickup ? 3 : 1 }).ToArray();
-            }
+            // Knife-only rounds spawn no weapons, mines or ammo; golden-gun rounds no weapons or mines.
+            PickupSpawner[] spawners = Spawners(root, "", spawnerPoints, PickupType.LandMinePickup);
+            PickupSpawner[] knifeSpawners = Spawners(root, "Knife", spawnerPoints, PickupType.CreditsPickup);
+            PickupSpawner[] goldenGunSpawners = Spawners(root, "GoldenGun", spawnerPoints, PickupType.AmmoPickup);
             Set(spawns, "playerSpawnSets", Modes.Select(m => new PlayerSpawnSet { mode = m, positions = points }).ToArray());
-            Set(items, "itemSpawnSets", Modes.Select(m => new ItemSpawnSet { mode = m, spawners = spawners }).ToArray());
+            Set(items, "itemSpawnSets", Modes.Select(m => new ItemSpawnSet { mode = m, spawners = m == "km" ? knifeSpawners : m == "gg" ? goldenGunSpawners : spawners }).ToArray());
             settings.dangerZones = zones.Select((z, i) => Box(root, "DangerZone" + (i + 1), "DangerZone", z, new Vector2(150, 150), true)).ToArray();
             settings.hill = Box(root, "Hill", "Hill", hill, new Vector2(150, 150), true);
             foreach (GameObject modeObject in settings.dangerZones.Concat(new[] { settings.hill }))
@@ -528,6 +522,22 @@ namespace Host
                 modeObject.SetActive(false);
             }
             return root;
+        }
+
+        /// <summary>A spawner on each point, holding the pickup types up to the last one given.</summary>
+        static PickupSpawner[] Spawners(GameObject level, string prefix, Vector2[] spawnerPoints, PickupType last)
+        {
+            PickupSpawner[] spawners = new PickupSpawner[spawnerPoints.Length];
+            for (int i = 0; i < spawners.Length; i++)
+            {
+                GameObject spawner = Obj(prefix + "PickupSpawner" + (i + 1), level.transform);
+                spawner.tag = "PowerupSpawner";
+                spawner.transform.localPosition = spawnerPoints[i];
+                spawners[i] = spawner.AddComponent<PickupSpawner>();
+                spawners[i].pickups = ((PickupType[])Enum.GetValues(typeof(PickupType))).Where(t => t <= last)
+                    .Select(t => new PickupSpawner.Pickup { pickupType = t, distributionRatio = t <= PickupType.AmmoPickup ? 3 : 1 }).ToArray();
+            }
+            return spawners;
         }
 
         static GameObject Box(GameObject level, string name, string tag, Vector2 position, Vector2 size, bool trigger)

@@ -298,6 +298,9 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
     public void SetupPlayer()
     {
         Debug.Log("Creating Player");
+        // A player's first round in a room starts the per-round counts afresh, as StartNewMatch does.
+        LocalAchievements.ResetAchievementProgress("knife5");
+        LocalAchievements.ResetAchievementProgress("snipe5");
         mpManager.localPlayer = PhotonNetwork.Instantiate("Player", Vector3.zero, Quaternion.identity, 0);
         playerClass = mpManager.localPlayer.GetComponent<Player>();
 
@@ -387,14 +390,11 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
         mpManager.messageBox.ClearMessages();
         mpManager.GetMainMenu.SwitchMode(GameState.InGameScreen);
 
+        // Every device reads the room's "sm": a master promoted since the last pick holds an old mode.
+        GetSubmode();
         if (PhotonNetwork.isMasterClient)
         {
             subMode.MasterInitialiseMode();
-        }
-        
-        if (!PhotonNetwork.isMasterClient)
-        {
-            GetSubmode();
         }
 
         subMode.PlayerInitialiseMode();

@@ -46,10 +46,12 @@ public class Powerup : MonoBehaviour
             col.gameObject.GetComponent<Player>().GiveHealth(health);
             col.gameObject.GetComponent<Player>().GiveArmour(armour);
             col.gameObject.GetComponent<Player>().GiveCash(credits);
-            // Only a positive amount, since a refill of 0 can still replace the clip.
-            if (ammo > 0)
+            // Only a positive amount that can't lower the count: a reserve below one clip replaces
+            // the clip (a melee weapon's 999 with no reserve).
+            WeaponManager weapons = col.gameObject.GetComponent<WeaponManager>();
+            if (ammo > 0 && weapons.currentWeapon.GetAmmo() + ammo >= weapons.currentWeapon.CurrentClip())
             {
-                col.gameObject.GetComponent<WeaponManager>().RefillAmmo(ammo);
+                weapons.RefillAmmo(ammo);
             }
             if (weaponName != string.Empty)
             {

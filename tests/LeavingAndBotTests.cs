@@ -9,20 +9,32 @@ public class LeavingAndBotTests
     public void ALeaverFreesItsSlotAndLabelAndTheNewMasterKeepsTheGameGoing()
     {
         string data = Devices.NewDataFolder();
-        Driver driver = Devices.Lobby(data, 3, "Ace", "Bob", "Cid");
-        // Round one is over; Cid joins and plays while Ace, the master, quits from the results screen.
-        string left = driver.Run("2 click Room1\nwait 125\n3 click Room1\nwait 3\n1 click QuitCurrentGame\nwait 0.5\n1 show\n3 show");
+        Driver driver = Devices.Start(3, data);
+        driver.Run(Devices.Named(1, "Ace") + Devices.Named(2, "Bob") + Devices.Named(3, "Cid") + "1 click StartGame\n2 click StartGame\n3 click StartGame\nwait 2\n1 click CreateRoom\nwait 3");
+        // In round one (knife only) Ace walks up to Bob and knifes him once.
+        driver.Run("2 click Room1\nwait 3");
+        (int x, int y) = Devices.Position(driver.Run("2 show"), 2, "Ally Player(Clone)");
+        Devices.Walk(driver, 1, (x - 35, y));
+        Devices.AimAtEnemy(driver, 1);
+        driver.Run("1 mousebutton 0 down\nwait 1.4\n1 mousebutton 0 up\nwait 0.5");
+        Assert.Equal("i1", Devices.Prefs(data, 1)["knife5Progress"]);
+        // Round one is over, Ace holding K (king of the hill next); Cid joins and plays while Ace, the master, quits from the results screen.
+        string left = driver.Run("1 key K down\nwait 122\n1 key K up\n3 click Room1\nwait 3\n1 click QuitCurrentGame\nwait 0.5\n1 show\n3 show");
         Assert.Contains("[1] screen: TitleScreen", left);
         Assert.Matches(@"\[3\] Line\d: Ace has left the game. COWARD!", left);
         Assert.Contains("[3] PlayerNameLabel(Clone): Bob", left);
         Assert.DoesNotContain("PlayerNameLabel(Clone): Ace", left);
 
-        // Bob, the new master, plays round two with its pickups and its clock; Ace comes back into the freed slot co0.
+        // Bob, the new master, plays round two in the room's mode with its pickups and its clock; Ace comes back into the freed slot co0.
         string back = driver.Run("wait 12\n1 click StartGame\nwait 2\n1 click Room1\nwait 3\n1 show\n2 show\n3 show");
         Assert.Contains("[3] screen: InGameScreen", back);
+        Assert.Contains("[2] Hill Hill", back);
+        Assert.Contains("[3] Hill Hill", back);
         Assert.Contains("[3] Powerup ", back);
         Assert.Equal(Regex.Match(back, @"\[2\] Time: (.*)").Groups[1].Value, Regex.Match(back, @"\[1\] Time: (.*)").Groups[1].Value);
         Assert.Contains("<Player Colour Is Set To: co0>", Devices.Log(data, 1));
+        // Ace's first round back counts knife kills afresh.
+        Assert.Equal("i0", Devices.Prefs(data, 1)["knife5Progress"]);
     }
 
     [Fact]

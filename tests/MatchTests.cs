@@ -102,7 +102,8 @@ public class MatchTests
     [Fact]
     public void PickupsSpawnOnTheLevelApplyOnTouchOnMasterAndNonMasterAndGoEverywhere()
     {
-        Driver driver = Devices.InRoom("Ace", "Bob");
+        string data = Devices.NewDataFolder();
+        Driver driver = Devices.InRoomAt(data, "Ace", "Bob");
         string spawned = driver.Run("wait 1\n1 show\n2 show");
         foreach (int n in new[] { 1, 2 })
         {
@@ -110,8 +111,9 @@ public class MatchTests
             Assert.Contains("[" + n + "] Powerup LandMinePickup(Clone) at (250, -250)", spawned);
         }
 
-        // Bob (not the master) takes the shotgun, Ace (the master) the mine; both go on both devices.
+        // Bob (not the master) takes the shotgun, Ace (the master, holding the knife) the mine; both go on both devices.
         Assert.Contains("[2] Ammo: 6/29", Devices.Walk(driver, 2, (250, 250)));
+        driver.Run("1 click CycleWeapon");
         Devices.Walk(driver, 1, (250, -250));
         string taken = driver.Run("wait 0.2\n1 show\n2 show");
         Assert.DoesNotContain("ShotgunPickup", taken);
@@ -121,6 +123,12 @@ public class MatchTests
         // The freed spawner spawns again.
         Devices.Walk(driver, 2, (70, 70));
         Assert.Matches(@"\[2\] Powerup \w+\(Clone\) at \(250, 250\)", driver.Run("wait 10\n2 show"));
+
+        // Ace stays on his spawner: an ammo pickup leaves the knife's count, a later one raises a picked-up blunderbuss's reserve.
+        string knife = driver.Run("wait 29\n1 show");
+        Assert.Contains("[Powerup]AmmoPickup", Devices.Log(data, 1));
+        Assert.Contains("[1] Ammo: 999/0", knife);
+        Assert.Contains("[1] Ammo: 1/40", driver.Run("wait 45\n1 show"));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
@@ -42,6 +43,11 @@ public class RoundTests
         // A zone hurts 10 a second.
         Assert.Contains("[7] Health: 90", Devices.Walk(driver, 7, (-300, 0)));
         Assert.Contains("[7] Health: 70", driver.Run("wait 2\n7 show"));
+
+        // Knife-only rounds spawn no weapons, mines or ammo; golden-gun rounds no weapons or mines.
+        string pickups = driver.Run("wait 20\n4 show\n5 show");
+        Assert.Equal(4, Regex.Matches(pickups, @"\[4\] Powerup (Health|Armour|Credits)Pickup").Count);
+        Assert.Equal(4, Regex.Matches(pickups, @"\[5\] Powerup (Health|Armour|Credits|Ammo)Pickup").Count);
     }
 
     [Fact]

@@ -92,12 +92,11 @@ public class AK47 : MonoBehaviour, IWeapon {
 	public void AmmoRefill(int ammoAmount){
 		currentAmmo = currentAmmo + ammoAmount;
 
-        // When the total reserve is below one clip, it all goes into the clip, replacing the
-        // clip's previous count.
+        // When the total reserve is below one clip, it tops up the clip as a reload does, keeping
+        // the rounds already loaded.
         if(currentAmmo < clipCapacity)
         {
-            currentClip = currentAmmo;
-            currentAmmo = 0;
+            Reload();
         }
 	}
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Mine/car bomb whose explosion state comes from the owner through OnPhotonSerializeView. Only the
@@ -45,14 +46,16 @@ public class CarExplode : Photon.MonoBehaviour
             explosionCheck = true;
             animator.SetBool("Explode", true);
             Collider2D[] playersInExplosion = Physics2D.OverlapCircleAll(transform.position, 150, explosionMask);
+            List<Transform> alreadyHit = new List<Transform>();
 
             foreach (Collider2D player in playersInExplosion)
             {
                 // The raycast stops at the first collider on the mask along this line. A nearer
-                // masked object is what gets tested for the Enemy tag.
+                // masked object is what gets tested for the Enemy tag, once however many rays reach it.
                 RaycastHit2D hit = Physics2D.Raycast(transform.position, player.transform.position - transform.position, 150, explosionMask);
-                if (hit.collider != null)
+                if (hit.collider != null && !alreadyHit.Contains(hit.transform))
                 {
+                    alreadyHit.Add(hit.transform);
                     if (hit.transform.tag == "Enemy")
                     {
                         Debug.Log("Enemy hit with BOMB");

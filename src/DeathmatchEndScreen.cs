@@ -63,9 +63,9 @@ public class DeathmatchEndScreen : MonoBehaviour
             OnClickedReady();
             aiReady = true;
         }
-        // Any client whose timer reaches zero sends StartNewMatch, and it keeps sending it each
-        // frame for as long as this screen stays enabled.
-        if (_resultsCountdown <= 0)
+        // The master sends StartNewMatch once its timer reaches zero; running it here at once hides
+        // this screen, so it is sent once.
+        if (_resultsCountdown <= 0 && PhotonNetwork.isMasterClient)
         {
             Debug.Log("SettingEveryoneToReady");
 			_mpManager.deathMatchManager.photonView.RPC("StartNewMatch",PhotonTargets.All);

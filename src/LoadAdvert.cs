@@ -17,7 +17,7 @@ public class LoadAdvert : MonoBehaviour
 
     public bool banner;
 
-    void OnEbable()
+    void OnEnable()
     {
         if (!banner)
         {

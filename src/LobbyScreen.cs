@@ -77,7 +77,7 @@ public class LobbyScreen : MonoBehaviour {
         // before it is read.
         yield return new WaitForSeconds(2f);
 
-        if (Social.localUser.authenticated) {
+        if (Social.localUser.authenticated && Social.localUser.image != null) {
             icon.sprite = Sprite.Create(Social.localUser.image, new Rect(0, 0, Social.localUser.image.width, Social.localUser.image.height), new Vector2(0, 0));
             loginText.SetActive(false);
         }
@@ -148,9 +148,9 @@ public class LobbyScreen : MonoBehaviour {
 	public void JoinRandomGame() {
         if (PhotonNetwork.connectedAndReady == true) {
             Debug.Log("Photon is CONNECTED AND READY");
-            // When rooms exist, one is picked at random. JoinOrCreateRoom still creates that name
-            // if the room has vanished since the list was fetched.
-            if (PhotonNetwork.countOfRooms > 0) {
+            // When the room list holds rooms, one is picked at random. JoinOrCreateRoom still
+            // creates that name if the room has vanished since the list was fetched.
+            if (PhotonNetwork.GetRoomList().Length > 0) {
                 _mpManager.deathMatchManager.gameObject.SetActive(true);
 
                 SoundManager.PlayOnce(Camera.main.GetComponent<AudioSource>(), "Beep");
@@ -217,9 +217,8 @@ public class LobbyScreen : MonoBehaviour {
 	}
 
     public void NextPage() {
-        // Pages run from 0 to rooms.Length / 4. With exactly 8 rooms this allows page 2, which
-        // shows four hidden buttons.
-        if (_CurrentPage < (rooms.Length / 4)) {
+        // Pages run from 0 to (rooms.Length - 1) / 4: with exactly 8 rooms, pages 0 and 1.
+        if (_CurrentPage < ((rooms.Length - 1) / 4)) {
             _CurrentPage++;
         }
         UpdateButtons();

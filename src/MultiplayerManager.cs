@@ -456,12 +456,16 @@ public class MultiplayerManager : MonoBehaviour
         SoundManager.PlayRandomOnce(PhotonView.Find((int)playerData["targetPlayerId"]).gameObject.GetComponent<AudioSource>(), 
             "Hit Metal");
         Debug.Log(DBF.MASTER + " Target Drone: " + (int)playerData["targetPlayerId"]);
-        Debug.Log("Proposed target ID: " + currentDrone.photonView.viewID);
-        if ((int)playerData["targetPlayerId"] == currentDrone.photonView.viewID)
+        // Only a device whose own drone is still flying can be the target.
+        if (currentDrone != null)
         {
-            currentDrone.TakeDamage((int)playerData["damageAmount"]);
+            Debug.Log("Proposed target ID: " + currentDrone.photonView.viewID);
+            if ((int)playerData["targetPlayerId"] == currentDrone.photonView.viewID)
+            {
+                currentDrone.TakeDamage((int)playerData["damageAmount"]);
+            }
         }
-        if ((int)playerData["shooterID"] == currentDrone.photonView.viewID)
+        if ((int)playerData["shooterID"] == localPlayer.GetComponent<PhotonView>().viewID)
         {
             localPlayer.GetComponent<Player>().PlayerStats.ShotsHit++;
         }
@@ -616,7 +620,8 @@ public class MultiplayerManager : MonoBehaviour
                 localPlayer.GetComponent<Player>().dead = true;
                 gameMode.PlayerDied();
             }
-            if ((int)playerData["attackerPlayerID"] == localPlayer.GetComponent<PhotonView>().viewID ||
+            // A mine or zone hit carries the last shot's attacker, or none once a reload has cleared the shot data.
+            if ((playerData.ContainsKey("attackerPlayerID") && (int)playerData["attackerPlayerID"] == localPlayer.GetComponent<PhotonView>().viewID) ||
                 (int)playerData["shooterID"] == localPlayer.GetComponent<PhotonView>().viewID)
             {
                 Debug.Log("[Master] My Kills: " + localPlayer.GetComponent<Player>().PlayerStats.Kills);
@@ -684,7 +689,7 @@ public class MultiplayerManager : MonoBehaviour
                 messageBox.AddMessage(PhotonView.Find((int)playerData["attackerPlayerID"]).GetComponent<PhotonView>().owner.name, " has " + BannedWords.GetKillWord() + " " + PhotonView.Find((int)playerData["targetPlayerId"]).GetComponent<PhotonView>().owner.name, PhotonView.Find((int)playerData["attackerPlayerID"]).GetComponent<Player>().ring.GetComponent<SpriteRenderer>().color);
             }
 
-			gameMode.OnPlayerDeath((int)playerData["targetPlayerId"], currentMod, (int)playerData["attackerPlayerID"]);
+			gameMode.OnPlayerDeath((int)playerData["targetPlayerId"], currentMod, playerData.ContainsKey("attackerPlayerID") ? (int)playerData["attackerPlayerID"] : (int)playerData["shooterID"]);
         }
     }
 

@@ -46,10 +46,9 @@ public class Powerup : MonoBehaviour
             col.gameObject.GetComponent<Player>().GiveHealth(health);
             col.gameObject.GetComponent<Player>().GiveArmour(armour);
             col.gameObject.GetComponent<Player>().GiveCash(credits);
-            // Only a positive amount that can't lower the count: a reserve below one clip replaces
-            // the clip (a melee weapon's 999 with no reserve).
+            // Only an ammo pickup refills the weapon held.
             WeaponManager weapons = col.gameObject.GetComponent<WeaponManager>();
-            if (ammo > 0 && weapons.currentWeapon.GetAmmo() + ammo >= weapons.currentWeapon.CurrentClip())
+            if (ammo > 0)
             {
                 weapons.RefillAmmo(ammo);
             }

@@ -18,11 +18,10 @@ public class Screenshotter : MonoBehaviour {
         // Use this for initialization
     void Awake ()
     {
-        // The subfolder is created only when "Screenshots" already exists, so on the very first
-        // run it is not made.
+        // Creating the subfolder creates "Screenshots" with it on the first run.
         if (!Directory.Exists("Screenshots"))
         {
-            Directory.CreateDirectory("Screenshots");
+            Directory.CreateDirectory("Screenshots/" + folderName);
         }
         else
         {
@@ -47,9 +46,8 @@ public class Screenshotter : MonoBehaviour {
         {
             screenShotIndex = PlayerPrefs.GetInt("ScreenshotIndex");
             Debug.Log("Taking Screenshot...");
-            // No separator follows folderName, so the file lands in "Screenshots" with the folder
-            // name as a filename prefix; sizeMultiplier scales the capture resolution.
-            Application.CaptureScreenshot("Screenshots/" + folderName + Application.productName + screenShotIndex + ".png", sizeMultiplier);
+            // The file lands in the folderName subfolder; sizeMultiplier scales the capture resolution.
+            Application.CaptureScreenshot("Screenshots/" + folderName + "/" + Application.productName + screenShotIndex + ".png", sizeMultiplier);
             PlayerPrefs.SetInt("ScreenshotIndex", screenShotIndex + 1);
         }
     }

@@ -37,6 +37,7 @@ public class ShopBox : MonoBehaviour
             {
                 isOwnedButNotEquipped = true;
                 priceBox.text = "Equip";
+                ShopButton.interactable = true;
             }
         }
         if (buyWithMoney)

@@ -117,6 +117,7 @@ public class ShopScreen : MonoBehaviour
             // Buying a drone equips it, so the previously equipped drone's entry is rewritten as
             // owned but not equipped.
             mpManager.GlobalPlayerStats.storeManager.shopItems[mpManager.GlobalPlayerStats.equippedDrone] = new ShopItem(mpManager.GlobalPlayerStats.equippedDrone, true, false);
+            mpManager.GlobalPlayerStats.equippedDrone = tempShopBox.itemName;
         }
 
         Analytics.gua.sendEventHit("Bought with in-game currency", tempShopBox.itemName);//track what item was purchased

@@ -33,10 +33,10 @@ public class SoundManager : MonoBehaviour {
         if (soundClip.Count < 10)
         {
             foreach (SoundAsset sa in sounds)
-                soundClip.Add(sa.name, sa.sound);
+                soundClip[sa.name] = sa.sound;
 
             foreach (SoundGroup sg in soundGroups)
-                soundGroup.Add(sg.groupName, sg.soundName);
+                soundGroup[sg.groupName] = sg.soundName;
         }
     }
 

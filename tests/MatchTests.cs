@@ -124,26 +124,49 @@ public class MatchTests
         Devices.Walk(driver, 2, (70, 70));
         Assert.Matches(@"\[2\] Powerup \w+\(Clone\) at \(250, 250\)", driver.Run("wait 10\n2 show"));
 
-        // Ace stays on his spawner: an ammo pickup leaves the knife's count, a later one raises a picked-up blunderbuss's reserve.
+        // Ace stays on his spawner: an ammo pickup keeps the knife's full clip and adds to its reserve, a later one raises a picked-up blunderbuss's reserve.
         string knife = driver.Run("wait 29\n1 show");
         Assert.Contains("[Powerup]AmmoPickup", Devices.Log(data, 1));
-        Assert.Contains("[1] Ammo: 999/0", knife);
+        Assert.Contains("[1] Ammo: 999/30", knife);
         Assert.Contains("[1] Ammo: 1/40", driver.Run("wait 45\n1 show"));
     }
 
     [Fact]
     public void AnEnemyTouchingAMineSetsItOffAndTakesDamageFallingOffWithDistance()
     {
-        Driver driver = Devices.InRoom("Ace", "Bob");
+        // Ace takes the mine pickup on its spawner and lays the mine away from the spawners.
+        Driver driver = Devices.InRoom("Ace", "Bob", "Cid");
         Devices.Walk(driver, 1, (250, -250));
+        Devices.Walk(driver, 1, (400, -250));
         driver.Run("1 click DropBomb");
-        Devices.Walk(driver, 1, (90, -250));
+        Devices.Walk(driver, 1, (240, -250));
+        Devices.Walk(driver, 3, (550, -390));
+        Devices.Walk(driver, 3, (400, -390));
 
-        // Bob walks over the mine and stops 80 below its centre, 60 from it to his edge: (int)(100 / 150 * (150 - 60)) = 59 damage.
-        Assert.Contains("[2] Bomb LandMine(Clone)", Devices.Walk(driver, 2, (250, -330)));
-        string exploded = driver.Run("wait 1.5\n1 show\n2 show");
+        // Bob walks over the mine and stops 80 below its centre, 60 from it to his edge: (int)(100 / 150 * (150 - 60)) = 59 damage,
+        // taken once though the ray towards Cid, behind him, stops at him too.
+        Assert.Contains("[2] Bomb LandMine(Clone)", Devices.Walk(driver, 2, (400, -330)));
+        string exploded = driver.Run("wait 1.5\n1 show\n2 show\n3 show");
         Assert.Contains("[2] Health: 41", exploded);
+        Assert.Contains("[3] Health: 100", exploded);
         Assert.DoesNotContain("Bomb LandMine", exploded);
+    }
+
+    [Fact]
+    public void AMineKillAfterAReloadCountsForTheMinesOwner()
+    {
+        Driver driver = Devices.InRoom("Ace", "Bob");
+        // Ace hits Bob once (75 left) and reloads, which clears his shot data; Bob then stops 50 below the mine: 80 damage.
+        Devices.AimAtEnemy(driver, 1);
+        driver.Run("1 mousebutton 0 down\nwait 0.1\n1 mousebutton 0 up\nwait 0.5\n1 click ReloadWeapon");
+        Devices.Walk(driver, 1, (250, -250));
+        Devices.Walk(driver, 1, (400, -250));
+        driver.Run("1 click DropBomb");
+        Devices.Walk(driver, 1, (240, -250));
+        Devices.Walk(driver, 2, (400, -300));
+        string killed = driver.Run("wait 1.5\n1 show\n2 show");
+        Assert.Contains("[1] Kills: 1", killed);
+        Assert.Contains("[2] Deaths: 1", killed);
     }
 
     [Fact]
@@ -159,5 +182,8 @@ public class MatchTests
         Match drone = Regex.Match(moved, @"\[2\] Drone ScoutDrone\(Clone\) at .* screen \((\d+), (\d+)\)");
         string shot = driver.Run("2 mouse " + drone.Groups[1].Value + " " + drone.Groups[2].Value + "\nwait 0.1\n2 mousebutton 0 down\nwait 1\n2 mousebutton 0 up\nwait 0.5\n1 show\n2 show");
         Assert.DoesNotContain("Drone ScoutDrone", shot);
+        // Bob's hits on the drone count in his accuracy, saved at the round's end.
+        driver.Run("wait 120");
+        Assert.Equal("i2", Devices.Prefs(data, 2)["ShotsHit"]);
     }
 }

@@ -118,13 +118,19 @@ public class MenuTests
         string bought = driver.Run("1 click HidePopupMessage\n1 click ScoutDrone\n1 click PurhcaseItem\n1 show");
         Assert.Contains("[1] PopupText: ScoutDrone purchased!", bought);
         Assert.Contains("[1] CurrentMoney: CURRENT CREDITS: 100", bought);
+        Assert.Contains("[1] ScoutDrone/Price: Equipped", bought);
 
         driver = Devices.Start(1, data);
         string owned = driver.Run("1 click ViewShop\nwait 1\n1 show");
         Assert.Contains("[1] CurrentMoney: CURRENT CREDITS: 100", owned);
-        Assert.Contains("[1] ScoutDrone/Price: Equip\n", owned);
-        Assert.Contains("[1] ScoutDrone/Price: Equipped", driver.Run("1 click ScoutDrone\n1 click EquipItem\n1 show"));
+        Assert.Contains("[1] ScoutDrone/Price: Equipped", owned);
         Assert.Contains("[1] Drone ScoutDrone(Clone)", driver.Run("1 click Quit\nwait 1\n1 click StartGame\nwait 2\n1 click CreateRoom\nwait 3\n1 show"));
+
+        // With the scout equipped, a player buys the heavy drone, which takes its place; the scout can be equipped again.
+        driver = Devices.Start(1, Devices.Seeded(1, "{\"Initialised\":\"sYes\",\"PlayerName\":\"sAce\",\"Credits\":\"i2000\",\"EquippedDrone\":\"sScoutDrone\",\"ScoutDrone Owned\":\"i1\"}"));
+        string swapped = driver.Run("1 click ViewShop\nwait 1\n1 click HeavyDrone\n1 click PurhcaseItem\n1 click HidePopupMessage\n1 show\n1 click ScoutDrone\n1 click EquipItem\n1 show");
+        Assert.Contains("[1] HeavyDrone/Price: Equipped", swapped);
+        Assert.Contains("[1] ScoutDrone/Price: Equipped", swapped.Substring(swapped.IndexOf("HeavyDrone/Price: Equipped")));
     }
 
     [Fact]
@@ -164,9 +170,9 @@ public class MenuTests
         Devices.Start(1, data).Run("1 mousebutton 1 down\nwait 0.1\n1 mousebutton 1 up\nwait 0.1\n1 mousebutton 1 down\nwait 0.1\n1 mousebutton 1 up");
         for (int i = 0; i < 2; i++)
         {
-            byte[] png = File.ReadAllBytes(Path.Combine(data, "1", "Screenshots", "ScreenshotsDeathmatch" + i + ".png"));
+            byte[] png = File.ReadAllBytes(Path.Combine(data, "1", "Screenshots", "Screenshots", "Deathmatch" + i + ".png"));
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
         }
-        Assert.False(File.Exists(Path.Combine(data, "1", "Screenshots", "ScreenshotsDeathmatch2.png")));
+        Assert.False(File.Exists(Path.Combine(data, "1", "Screenshots", "Screenshots", "Deathmatch2.png")));
     }
 }

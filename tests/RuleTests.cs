@@ -46,7 +46,7 @@ public class RuleTests
         gun.currentClip = 5;
         gun.currentAmmo = 0;
         gun.AmmoRefill(20);
-        Assert.Equal((20, 0), (gun.currentClip, gun.currentAmmo));
+        Assert.Equal((25, 0), (gun.currentClip, gun.currentAmmo));
 
         gun.currentClip = 5;
         gun.currentAmmo = 20;

@@ -47,10 +47,9 @@ public class Powerup : MonoBehaviour
             col.gameObject.GetComponent<Player>().GiveArmour(armour);
             col.gameObject.GetComponent<Player>().GiveCash(credits);
             // Only an ammo pickup refills the weapon held.
-            WeaponManager weapons = col.gameObject.GetComponent<WeaponManager>();
             if (ammo > 0)
             {
-                weapons.RefillAmmo(ammo);
+                col.gameObject.GetComponent<WeaponManager>().RefillAmmo(ammo);
             }
             if (weaponName != string.Empty)
             {

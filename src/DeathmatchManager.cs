@@ -225,7 +225,7 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
     {
         yield return new WaitForSeconds(1f);
 
-        bool tempGG = false;
+        bool goldenGunFound = false;
 
         GameObject[] players = GameObject.FindGameObjectsWithTag("Enemy");
         for (int i = 0; i < players.Length; i++)
@@ -233,15 +233,15 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
             if (players[i].GetComponent<Player>().playerMod == "gg")
             {
                 Debug.Log("FOUND THE GOLDEN GUN");
-                tempGG = true;
+                goldenGunFound = true;
             }
         }
 
         if (mpManager.localPlayer.GetComponent<Player>().playerMod == "gg")
         {
-            tempGG = true; 
+            goldenGunFound = true; 
         }
-        if (!tempGG)
+        if (!goldenGunFound)
         {
             mpManager.localPlayer.GetComponent<Player>().playerMod = "gg";
         }
@@ -518,23 +518,23 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
         if (PhotonNetwork.isMasterClient)
         {
             
-            GameObject[] temp1 = GameObject.FindGameObjectsWithTag("Powerup");
-            if (temp1.Length > 0)
+            GameObject[] powerups = GameObject.FindGameObjectsWithTag("Powerup");
+            if (powerups.Length > 0)
             {
-                for (int i = 0; i < temp1.Length; i++)
+                for (int i = 0; i < powerups.Length; i++)
                 {
-                    if (temp1[i] != null)
-                        temp1[i].GetComponent<Powerup>().DestroyObject();
+                    if (powerups[i] != null)
+                        powerups[i].GetComponent<Powerup>().DestroyObject();
                 }
             }
         }
-            GameObject[] temp2 = GameObject.FindGameObjectsWithTag("Bomb");
-            if (temp2.Length > 0)
+            GameObject[] bombs = GameObject.FindGameObjectsWithTag("Bomb");
+            if (bombs.Length > 0)
             {
-                for (int i = 0; i < temp2.Length; i++)
+                for (int i = 0; i < bombs.Length; i++)
                 {
-                    if (temp2[i] != null)
-                        temp2[i].GetComponent<PhotonDestroyer>().DestroyPhotonObject();
+                    if (bombs[i] != null)
+                        bombs[i].GetComponent<PhotonDestroyer>().DestroyPhotonObject();
                 }
             }
         

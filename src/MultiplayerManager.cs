@@ -519,24 +519,24 @@ public class MultiplayerManager : MonoBehaviour
         }
     }
 
-    public void MakeObjectFlash(SpriteRenderer material)
+    public void MakeObjectFlash(SpriteRenderer sprite)
     {
-        StartCoroutine(Flash(material, .07f, .01f));
+        StartCoroutine(Flash(sprite, .07f, .01f));
     }
 
-    IEnumerator Flash(SpriteRenderer material, float time, float intervalTime)
+    IEnumerator Flash(SpriteRenderer sprite, float time, float intervalTime)
     {
-        Color originalColor = material.color;
+        Color originalColor = sprite.color;
         float elapsedTime = 0.0f;
         int index = 0;
         while (elapsedTime < time)
         {
-            material.color = new Color(material.color.r, material.color.g, material.color.b, .2f);
+            sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, .2f);
             elapsedTime += Time.deltaTime;
             index++;
             yield return new WaitForSeconds(intervalTime);
         }
-        material.color = new Color(material.color.r, material.color.g, material.color.b, 1f);
+        sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1f);
     }
 
     [PunRPC]
@@ -564,31 +564,31 @@ public class MultiplayerManager : MonoBehaviour
     public void FireWeapon(ExitGames.Client.Photon.Hashtable fireData)
     {
         Debug.Log("Fired weapon ViewID: " + (int)fireData["attackerPlayerID"]);
-        GameObject temp = PhotonView.Find((int)fireData["attackerPlayerID"]).gameObject;
-        Debug.Log("SERVER PLAYER ATTACK: " + temp.GetComponent<WeaponManager>().currentWeapon.ToString());
-        temp.GetComponent<WeaponManager>().animationBase.GetComponent<PlayerAnimationManager>().TimelineSetAnimationTrue(
-            temp.GetComponent<WeaponManager>().currentWeapon.AttackAnim());
+        GameObject attacker = PhotonView.Find((int)fireData["attackerPlayerID"]).gameObject;
+        Debug.Log("SERVER PLAYER ATTACK: " + attacker.GetComponent<WeaponManager>().currentWeapon.ToString());
+        attacker.GetComponent<WeaponManager>().animationBase.GetComponent<PlayerAnimationManager>().TimelineSetAnimationTrue(
+            attacker.GetComponent<WeaponManager>().currentWeapon.AttackAnim());
     }
 
 
 
     [PunRPC]
-    public void DestroyPickup(int pickupName)
+    public void DestroyPickup(int pickupViewID)
     {
         if (PhotonNetwork.isMasterClient)
         {
-            PhotonView.Find(pickupName).GetComponent<SpriteRenderer>().enabled = false;
-            PhotonView.Find(pickupName).GetComponent<BoxCollider2D>().enabled = false;
-            PhotonView.Find(pickupName).GetComponent<Powerup>().spawnerParent.availableToSpawn = true;
-            PhotonNetwork.Destroy(PhotonView.Find(pickupName));
+            PhotonView.Find(pickupViewID).GetComponent<SpriteRenderer>().enabled = false;
+            PhotonView.Find(pickupViewID).GetComponent<BoxCollider2D>().enabled = false;
+            PhotonView.Find(pickupViewID).GetComponent<Powerup>().spawnerParent.availableToSpawn = true;
+            PhotonNetwork.Destroy(PhotonView.Find(pickupViewID));
         }
     }
 
     [PunRPC]
     public void ReloadWeapon(ExitGames.Client.Photon.Hashtable fireData)
     {
-        GameObject temp = PhotonView.Find((int)fireData["shooterID"]).gameObject;
-        temp.GetComponent<Player>().body.SetBool(temp.GetComponent<WeaponManager>().currentWeapon.ReloadAnim(), true);
+        GameObject shooter = PhotonView.Find((int)fireData["shooterID"]).gameObject;
+        shooter.GetComponent<Player>().body.SetBool(shooter.GetComponent<WeaponManager>().currentWeapon.ReloadAnim(), true);
     }
 
     [PunRPC]
@@ -695,16 +695,16 @@ public class MultiplayerManager : MonoBehaviour
 
     public void CycleWeapon(string newWeapon = "")
     {
-        WeaponManager tempWeapon = localPlayer.GetComponent<WeaponManager>();
+        WeaponManager weaponManager = localPlayer.GetComponent<WeaponManager>();
         Debug.Log("GONNA CYCLE WEAPON");
         if(newWeapon == string.Empty){
-            newWeapon = tempWeapon.IterateThroughWeapons();
+            newWeapon = weaponManager.IterateThroughWeapons();
         }else{
-            tempWeapon.GoToNewWeapon(newWeapon);
+            weaponManager.GoToNewWeapon(newWeapon);
         }
         Image[] weaponList = GameObject.Find("WeaponSlot1").GetComponentsInChildren<Image>();
-        Image[] weaponList2 = GameObject.Find("RightStick").GetComponentsInChildren<Image>();
-        string nextWeapon = tempWeapon.GetNextWeapon();
+        Image[] stickWeaponList = GameObject.Find("RightStick").GetComponentsInChildren<Image>();
+        string nextWeapon = weaponManager.GetNextWeapon();
         for (int i = 1; i < weaponList.Length; i++)
         {
             if (weaponList[i].name != nextWeapon)
@@ -716,18 +716,18 @@ public class MultiplayerManager : MonoBehaviour
                 weaponList[i].GetComponent<Image>().enabled = true;
             }
         }
-        for (int j = 1; j < weaponList2.Length; j++)
+        for (int j = 1; j < stickWeaponList.Length; j++)
         {
-            if (weaponList2[j].gameObject.name == newWeapon || (weaponList2[j].gameObject.name == "Arrow" && Application.isMobilePlatform))
+            if (stickWeaponList[j].gameObject.name == newWeapon || (stickWeaponList[j].gameObject.name == "Arrow" && Application.isMobilePlatform))
             {
-                weaponList2[j].GetComponent<Image>().enabled = true;
+                stickWeaponList[j].GetComponent<Image>().enabled = true;
             }
             else
             {
-                weaponList2[j].GetComponent<Image>().enabled = false;
+                stickWeaponList[j].GetComponent<Image>().enabled = false;
             }
         }
-        if(!tempWeapon.currentWeapon.IsReloadable())
+        if(!weaponManager.currentWeapon.IsReloadable())
         {
             GameObject.Find("Reload").GetComponent<Image>().enabled = false;
             GameObject.Find("ReloadIcon").GetComponent<Image>().enabled = false;

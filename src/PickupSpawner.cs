@@ -4,7 +4,7 @@ using System;
 public class PickupSpawner : MonoBehaviour
 {
     public bool availableToSpawn = true;
-    private float _tempMax;
+    private float _totalRatio;
     [Serializable]
     public struct Pickup
     {
@@ -23,7 +23,7 @@ public class PickupSpawner : MonoBehaviour
         // Total weight, used below to normalise the ratios to 0..1.
         for (int i = 0; i < pickups.Length; i++)
         {
-            _tempMax += pickups[i].distributionRatio;
+            _totalRatio += pickups[i].distributionRatio;
         }
 
         // Sorted ascending, then turned into cumulative upper bounds. Example: weights 1 and 3
@@ -34,7 +34,7 @@ public class PickupSpawner : MonoBehaviour
 
         for (int i = 0; i < pickups.Length; i++)
         {
-            pickups[i].distributionRatio = previousGroupUpperBound + (1.0f / _tempMax) * pickups[i].distributionRatio;
+            pickups[i].distributionRatio = previousGroupUpperBound + (1.0f / _totalRatio) * pickups[i].distributionRatio;
             previousGroupUpperBound = pickups[i].distributionRatio;
         }
     }

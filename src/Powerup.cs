@@ -14,7 +14,7 @@ public class Powerup : MonoBehaviour
 
     public PickupSpawner spawnerParent;
 
-    float bobthing;
+    float pulsePhase;
     private Vector3 initialScale;
     private Vector3 scale = Vector3.one;
     private MultiplayerManager mpManager;
@@ -31,10 +31,10 @@ public class Powerup : MonoBehaviour
     {
         // Scale pulses ±0.2 around its starting size. The step is per frame, so pulse speed
         // follows frame rate.
-        scale.x = initialScale.x + Mathf.Sin(bobthing) * 0.2f;
-        scale.y = initialScale.y + Mathf.Sin(bobthing) * 0.2f;
+        scale.x = initialScale.x + Mathf.Sin(pulsePhase) * 0.2f;
+        scale.y = initialScale.y + Mathf.Sin(pulsePhase) * 0.2f;
         transform.localScale = scale;
-        bobthing += 0.1f;
+        pulsePhase += 0.1f;
     }
 
     void OnTriggerEnter2D(Collider2D col)

@@ -35,20 +35,20 @@ public class StatsScreen : MonoBehaviour
         {
             // Bars are added on every call and never cleared, so opening the screen again stacks
             // another set.
-            AchievementBar startUp = ((GameObject)Instantiate(achievementBarRef, Vector3.zero, Quaternion.identity)).GetComponent<AchievementBar>();
-            startUp.transform.parent = contentContainer;
-            startUp.SetupAchievement(entry.Value);
-            startUp.gameObject.GetComponent<RectTransform>().anchoredPosition = positionReset;
+            AchievementBar achievementBar = ((GameObject)Instantiate(achievementBarRef, Vector3.zero, Quaternion.identity)).GetComponent<AchievementBar>();
+            achievementBar.transform.parent = contentContainer;
+            achievementBar.SetupAchievement(entry.Value);
+            achievementBar.gameObject.GetComponent<RectTransform>().anchoredPosition = positionReset;
             // Each bar sits 150 units below the previous one, starting at -93.1. For example, 3
             // achievements leave y at -543.1, which becomes the content height.
             positionReset.y -= 150f;
-            startUp.gameObject.SetActive(true);
-            startUp.gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+            achievementBar.gameObject.SetActive(true);
+            achievementBar.gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
         }
 
-        Vector2 yuh = contentContainer.transform.GetComponent<RectTransform>().sizeDelta;
-        yuh.y = Mathf.Abs(positionReset.y);
-        contentContainer.transform.GetComponent<RectTransform>().sizeDelta = yuh;
+        Vector2 contentSize = contentContainer.transform.GetComponent<RectTransform>().sizeDelta;
+        contentSize.y = Mathf.Abs(positionReset.y);
+        contentContainer.transform.GetComponent<RectTransform>().sizeDelta = contentSize;
         // A large negative y pushes the content against its scroll limit so the list opens at one
         // end.
         contentContainer.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -10000f);

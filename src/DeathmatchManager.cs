@@ -604,16 +604,16 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
         Debug.Log("PlayerCash: " + (tempEarnedCash + startScore));
         // Credits picked up during the round (Player.GiveCash) are kept.
         mpManager.localPlayer.GetComponent<Player>().PlayerStats.EarnedCash += tempEarnedCash + startScore + (tempBonusScore/2);
-        _customPlayerProperties["k"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.Kills;
-        _customPlayerProperties["ks"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.HighestKillStreak;
-        _customPlayerProperties["d"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.Death;
-        _customPlayerProperties["a"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.Accuracy;
-        _customPlayerProperties["m"] = (int)mpManager.localPlayer.GetComponent<Player>().PlayerStats.EarnedCash;
+        _customPlayerProperties["k"] = mpManager.localPlayer.GetComponent<Player>().PlayerStats.Kills;
+        _customPlayerProperties["ks"] = mpManager.localPlayer.GetComponent<Player>().PlayerStats.HighestKillStreak;
+        _customPlayerProperties["d"] = mpManager.localPlayer.GetComponent<Player>().PlayerStats.Death;
+        _customPlayerProperties["a"] = mpManager.localPlayer.GetComponent<Player>().PlayerStats.Accuracy;
+        _customPlayerProperties["m"] = mpManager.localPlayer.GetComponent<Player>().PlayerStats.EarnedCash;
         // "sc" leaves out the bonus; the results board shows half of "b" beside it as the bonus
         // credits.
-        _customPlayerProperties["sc"] = (int)tempEarnedCash + startScore;
-        _customPlayerProperties["b"] = (int)tempBonusScore;
-        _customPlayerProperties["xp"] = (int)(tempEarnedCash + startScore + (tempBonusScore / 2));
+        _customPlayerProperties["sc"] = tempEarnedCash + startScore;
+        _customPlayerProperties["b"] = tempBonusScore;
+        _customPlayerProperties["xp"] = tempEarnedCash + startScore + (tempBonusScore / 2);
         PhotonNetwork.player.SetCustomProperties(_customPlayerProperties);
         Debug.Log("sdjdjjd:" + mpManager.localPlayer.GetComponent<Player>().PlayerStats.EarnedCash);
         mpManager.localPlayer.GetComponent<Player>().PlayerStats.Experience = tempEarnedCash + startScore + (tempBonusScore/2);
@@ -727,7 +727,7 @@ public class DeathmatchManager : Photon.MonoBehaviour, IGameMode
                 _customRoomProperties.Add("co" + i, -5);
             }
         }
-        for (int i = 0; i < (int)PhotonNetwork.playerList.Length; i++)
+        for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
         {
             _customRoomProperties["co" + i] = PhotonNetwork.playerList[i].ID;
         }

@@ -171,7 +171,7 @@ public class WeaponManager : MonoBehaviour
             canAttack = true;
         }
         initialised = true;
-        mpManager.inGameUI.UpdateAmmo((int)(currentWeapon.CurrentClip()), (int)(currentWeapon.GetAmmo()), currentWeapon.IsReloadable(), currentWeapon.IsInfinite());
+        mpManager.inGameUI.UpdateAmmo(currentWeapon.CurrentClip(), currentWeapon.GetAmmo(), currentWeapon.IsReloadable(), currentWeapon.IsInfinite());
     }
 
 	IEnumerator SwitchDelay(string wpn)
@@ -217,7 +217,7 @@ public class WeaponManager : MonoBehaviour
 			}
 
 			currentWeapon = equippedWeapons[wpnType.ToString()];
-			animationBase.GetComponent<PlayerAnimationManager>().TimelineSetAnimationTrue("To" + (string)(wpnType.ToString()));
+			animationBase.GetComponent<PlayerAnimationManager>().TimelineSetAnimationTrue("To" + wpnType.ToString());
 			
 			initialised = true;
 
@@ -360,7 +360,7 @@ public class WeaponManager : MonoBehaviour
 
 	public int GetCurrentClip()
 	{
-		return (int)(currentWeapon.CurrentClip());
+		return currentWeapon.CurrentClip();
 	}
 
 	public void DropMine()
@@ -369,7 +369,7 @@ public class WeaponManager : MonoBehaviour
 		{
 			// Prefab is loaded from a "Bombs/" resources path using currentBomb, so currentBomb
 			// must name a prefab there.
-			GameObject bomb = PhotonNetwork.Instantiate ("Bombs/" + currentBomb, transform.position, Quaternion.identity, 0) as GameObject;
+			GameObject bomb = PhotonNetwork.Instantiate ("Bombs/" + currentBomb, transform.position, Quaternion.identity, 0);
 
 			CarExplode landmine = bomb.GetComponent<CarExplode> (); // Actually get the mine!
 

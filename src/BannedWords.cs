@@ -289,14 +289,12 @@ public class BannedWords: MonoBehaviour
             name = GetName();
         }
         LoadWords();
-        string[] badwords = BannedList;
-        string[] niceWords = NiceNames;
         bool isSalty = false;
-        for (int i = 0; i < badwords.Length; i++)
+        for (int i = 0; i < BannedList.Length; i++)
         {
             // The match ignores case only because the name is lowered and the list is already
             // lowercase. An uppercase list entry would never match.
-            if (name.ToLower().Contains(badwords[i]))
+            if (name.ToLower().Contains(BannedList[i]))
             {
                 isSalty = true;
             }
@@ -307,8 +305,7 @@ public class BannedWords: MonoBehaviour
         // each time.
         if (isSalty == true)
         {
-            string Name = niceWords[Random.Range(0, niceWords.Length)];
-            return Name;
+            return NiceNames[Random.Range(0, NiceNames.Length)];
         }
         else
         {

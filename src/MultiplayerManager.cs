@@ -598,9 +598,7 @@ public class MultiplayerManager : MonoBehaviour
         {
             MakeObjectFlash(PhotonView.Find((int)playerData["targetPlayerId"]).GetComponent<Player>().head);
             SoundManager.PlayRandomOnce(PhotonView.Find((int)playerData["targetPlayerId"]).gameObject.GetComponent<AudioSource>(),"Hurt");
-            string currentMod;
-            GameObject targetTemp = PhotonView.Find((int)playerData["targetPlayerId"]).gameObject;
-            currentMod = targetTemp.GetComponent<Player>().playerMod;
+            string currentMod = PhotonView.Find((int)playerData["targetPlayerId"]).GetComponent<Player>().playerMod;
             Debug.Log("Dead player mode: " + currentMod);
             /* If I'm the target */
             if ((int)playerData["targetPlayerId"] == localPlayer.GetComponent<PhotonView>().viewID

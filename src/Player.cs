@@ -295,7 +295,7 @@ public class Player : Photon.MonoBehaviour {
 					mpManager.inGameUI.UpdateArmour (_armour);
 				}
 
-				GameObject respawn = (GameObject)Instantiate(Resources.Load("RespawnAnim"), this.transform.position, Quaternion.identity);
+				Instantiate(Resources.Load("RespawnAnim"), this.transform.position, Quaternion.identity);
 			}
 		}
 	}

@@ -53,12 +53,8 @@ public class ResultsScreen : MonoBehaviour
 				// marker.
 				Image[] images = resultBars[i].GetComponentsInChildren<Image>();
 
-				Color player;
-
 				// Color components run from 0 to 1, so these values are clamped to plain white.
-				player = new Color(255f, 255f, 255f, 255f);
-
-				images[4].color = player;
+				images[4].color = new Color(255f, 255f, 255f, 255f);
 			}
 		}
 	}

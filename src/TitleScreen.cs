@@ -27,8 +27,7 @@ public class TitleScreen : MonoBehaviour {
 
     public IEnumerator TitleGooglePlusSignIn() { 
         Debug.Log("Gonna sign into Google Plus...");
-        WaitForSeconds wfs = new WaitForSeconds(1);
-        yield return wfs;
+        yield return new WaitForSeconds(1);
 
 		// Sign-in is only attempted once a name has been set, shown by the "Initialised" key, and
 		// only when not already signed in.

@@ -101,7 +101,7 @@ public class WeaponManager : MonoBehaviour
 			equippedWeapons[newWeapon].AmmoRefill(equippedWeapons[newWeapon].ClipCapacity() );  // DEFAULT RELOAD
 		}
 
-		selectedWeapon = selectedWeapon = GetIndexOfWeapon(newWeapon); // Switch weapon
+		selectedWeapon = GetIndexOfWeapon(newWeapon); // Switch weapon
 		SwitchWeapon((WeaponType)System.Enum.Parse(typeof(WeaponType), equippedWeapons.ElementAt(selectedWeapon).Key));
 	}
 

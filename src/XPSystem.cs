@@ -25,7 +25,7 @@ public class XPSystem : MonoBehaviour
         levelXPValues = new int[100];
         int currentXP = 800;
         levelXPValues[0] = 800;
-        for (int i = 1; i < 100; i++)
+        for (int i = 1; i < levelXPValues.Length; i++)
         {
             currentXP += 200;
             levelXPValues[i] = levelXPValues[i - 1] + currentXP;
@@ -39,7 +39,7 @@ public class XPSystem : MonoBehaviour
         int levelToReturn = 0;
         // Level is the highest i+2 whose threshold XP strictly exceeds, so results are 0 or
         // 2..101. Example: XP 2000 passes 800 and 1800, giving level 3.
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < levelXPValues.Length; i++)
         {
             if (XP > levelXPValues[i])
             {

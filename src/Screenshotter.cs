@@ -19,14 +19,7 @@ public class Screenshotter : MonoBehaviour {
     void Awake ()
     {
         // Creating the subfolder creates "Screenshots" with it on the first run.
-        if (!Directory.Exists("Screenshots"))
-        {
-            Directory.CreateDirectory("Screenshots/" + folderName);
-        }
-        else
-        {
-            Directory.CreateDirectory("Screenshots/" + folderName);
-        }
+        Directory.CreateDirectory("Screenshots/" + folderName);
          if (!_instance)
         {
             _instance = this;
